@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class ChangeBouyancyColliderCommand : Command
+{
+
+    public BuoyancyForce buoyancy;
+    public Collider col;
+
+    protected override void Execute(Context context)
+    {
+        base.Execute(context);
+        // It replaces the buoyancy collider each time it runs; col may be null.
+        buoyancy.BuoyancyCollider = col;
+    }
+
+    public override void NameGameobject()
+    {
+        base.NameGameobject();
+        string col = string.Empty;
+        if (this.col == null)
+        {
+            col = "Null";
+        }
+        else
+        {
+            col = this.col.gameObject.name;
+        }
+        // The object is renamed after the target collider, or "Null" when none is set, so the
+        // hierarchy shows what it does.
+        namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "SetBuoyancy" + col + namingBase.uniqueEnding;
+
+        gameObject.name = namingBase.fullName;
+    }
+}

@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ChangePageCommand : Command
+{
+	public enum Navigation
+	{
+		Next, 
+		Previous,
+		First,
+		Last
+	}
+
+	Page page;
+	public string sceneName;
+	public Navigation navigateTo = Navigation.Next;
+	
+	bool shouldSwitchPage;
+	bool cancelled;
+
+	/// <summary>
+	/// Takes the first Page found under the PageManager in the scene; this needs a PageManager to
+	/// exist.
+	/// </summary>
+	protected override void Init( )
+	{
+		base.Init ();
+		PageManager pm = FindObjectOfType( typeof( PageManager ) ) as PageManager; 
+		page = pm.GetComponentInChildren<Page> ();
+		shouldSwitchPage = false;
+	}
+
+	void Save( )
+	{
+		Persistable[] persistables = FindSceneObjectsOfType( typeof(Persistable) ) as Persistable[];
+
+		foreach( Persistable p in persistables )
+		{
+			p.Save();
+		}
+	}
+
+	protected override void Cancel( )
+	{
+		cancelled = true;
+	}
+	
+	/// <summary>
+	/// Execute only sets the flag; the work is retried in Act each frame until nothing outside this
+	/// command still runs.
+	/// </summary>
+	protected override void Execute (Context context)
+	{
+		base.Execute (context);
+		cancelled = false;
+		shouldSwitchPage = true;
+	}
+	protected override void Act ()
+	{
+		base.Act ();
+		if( shouldSwitchPage )
+		{
+			SwitchPage();
+		}
+	}
+
+	void SwitchPage( )
+	{
+		if( cancelled )
+		{
+			return;
+		}
+		shouldSwitchPage = false;
+		// The list is copied because cancelling or finishing a command can change the shared list
+		// while we loop over it.
+		List<Command> parallelCommands = new List<Command>(Command.parallelExecutedCommands);
+		foreach( Command command in parallelCommands ) 
+		{
+			// Commands outside this one's hierarchy are cancelled and waited for, while those
+			// inside it are finished at once.
+			if( HasAncestor( command.gameObject ) == false )
+			{
+				print ("Waiting for " + command.FullName() );
+				command.DoCancel();
+				shouldSwitchPage = true;
+			}
+			else
+			{
+				command.ForceFinish(true);
+			}
+		}
+
+		List<RTTrigger> parallelTriggers = new List<RTTrigger>( RTTrigger.parallelExecutedTriggers );
+		foreach( RTTrigger trigger in parallelTriggers ) 
+		{
+			// Triggers outside the hierarchy are only waited for, not cancelled.
+			if( HasAncestor( trigger.gameObject ) == false )
+			{
+				print ("Waiting for " + trigger.FullName() );
+				shouldSwitchPage = true;
+			}
+			else
+			{
+				trigger.ForceFinish(true);
+			}
+		}
+		if( shouldSwitchPage )
+		{
+			return;
+		}
+		shouldSwitchPage = false;
+
+	}
+}

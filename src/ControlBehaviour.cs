@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/** Built-in Behaviour types for the control system. */
+[ExecuteInEditMode]
+public class ControlBehaviour : RTBehaviour
+{
+}

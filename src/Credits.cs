@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the RTComponent base behaviour is used here.
+/// </summary>
+public class Credits : RTComponent {
+}

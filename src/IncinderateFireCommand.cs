@@ -1,0 +1,44 @@
+using UnityEngine;
+
+
+using uSequencer;
+
+#if UNITY_EDITOR
+using UnityEditor;
+using uSource.EditorUtils;
+#endif  // UNITY_EDITOR
+
+public class IncinderateFireCommand : Command {
+
+    public Fire fire;
+    public bool incinderate = true;
+
+	override protected void Execute(Context context)
+	{
+		base.Execute(context);
+		
+		Fire f = Ref.get<Fire>(fire);
+
+        if(f)
+        {
+            f.incinderate = incinderate;
+		}
+	}
+	
+	#if UNITY_EDITOR
+	override public void NameGameobject()
+	{
+		base.NameGameobject();
+		
+		string nameString = string.Empty;
+		
+		if(fire == null)
+		nameString = "Null";
+		else
+		nameString = fire.gameObject.name;
+		
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "IncinFire" + nameString + namingBase.uniqueEnding;    
+		gameObject.name = namingBase.fullName;
+	}
+	#endif
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the Condition base behaviour is used here.
+/// </summary>
+public class OverHotspotCondition : Condition
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the RTComponent base behaviour is used here.
+/// </summary>
+public class SnoopKey :  RTComponent
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Kept empty; it has no behaviour of its own.
+/// </summary>
+public class WaterHeightUtil : RTBase
+{
+
+}

@@ -1,0 +1,64 @@
+namespace graph
+{
+/// <summary>
+/// Forwards a music request for one key to the MusicManager; finishes successfully when no manager
+/// is set.
+/// </summary>
+public class ControlMusicCommand : Command
+{
+    public enum ControlMode
+    {
+        Play, Stop, FadeOut, FadeIn, StopAll
+    }
+    public MusicManager musicManager;
+    public ControlMode controlMode;
+    public string key = string.Empty;
+    public bool loop;
+
+    protected override void Execute(Context context)
+    {
+        if (!waitForFinish)
+        {
+            base.Execute(context);
+        }
+        MusicManager e = Ref.get(musicManager);
+        if (e)
+        {
+            switch (controlMode)
+            {
+                case ControlMode.Play:
+                    e.PlayMusic(key, loop);
+                    break;
+                case ControlMode.Stop:
+                    e.StopMusic(key);
+                    break;
+                case ControlMode.FadeOut:
+                    e.FadeOutMusic(key);
+                    break;
+                // FadeIn returns at once, skipping any later steps, exactly as the other modes do
+                // by breaking out of the switch.
+                case ControlMode.FadeIn:
+                    e.FadeInMusic(key, loop);
+                    return;
+                case ControlMode.StopAll:
+                    e.StopAllMusic();
+                    break;
+                default:
+                    Finish(false);
+                    return;
+            }
+        }
+        else
+        {
+            Finish(true);
+        }
+    }
+
+    public override void NameGameobject()
+    {
+        base.NameGameobject();
+        namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "PlayMusic" + key + namingBase.uniqueEnding;
+        gameObject.name = namingBase.fullName;
+    }
+}
+}
