@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Windows.Forms;
+using Screen = UnityEngine.Screen;
 
 public class CheckCompatibilityCommand : Command
 {
@@ -129,7 +130,7 @@ public class CheckCompatibilityCommand : Command
 		
 		// Holding Shift, Ctrl or Alt at start offers compatibility mode. This is skipped on a
 		// start that shows the specs warning.
-		if ((Control.ModifierKeys & Keys.Shift) != Keys.None ||  (Control.ModifierKeys & Keys.Control) != Keys.None || (Control.ModifierKeys & Keys.Alt)  != Keys.None ){
+		if ((System.Windows.Forms.Control.ModifierKeys & Keys.Shift) != Keys.None ||  (System.Windows.Forms.Control.ModifierKeys & Keys.Control) != Keys.None || (System.Windows.Forms.Control.ModifierKeys & Keys.Alt)  != Keys.None ){
 			
 			//Switch to Compatibility mode
 			resolution = Screen.currentResolution;		

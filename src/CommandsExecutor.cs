@@ -60,8 +60,8 @@ public class CommandsExecutor : RTComponent
 		base.Act();
 		if (!executing) return;
 		// Several commands that finish at once are all advanced within one frame; the loop stops
-		// at the first unfinished command or at the end of the list.
-		while (currentCommandIdx == -1 || executedCommands[currentCommandIdx].getRef<Command>().CheckFinished())
+		// at the first unfinished command, at the end of the list, or when a command stopped it.
+		while (executing && (currentCommandIdx == -1 || executedCommands[currentCommandIdx].getRef<Command>().CheckFinished()))
 		{
 			if (currentCommandShouldBeDisabledAfterExecution)
 			{

@@ -6,10 +6,11 @@ public class FixedGameObjectRef : Ref {
 	
 	public override void updateReferencedGameObject() {
 		// Climbs goUpParents levels; running out of parents leaves null.
+		GameObject go = obj;
 		for(int i = 0; i < goUpParents; ++i) {
-			obj = obj && obj.transform.parent ? obj.transform.parent.gameObject : null;
+			go = go && go.transform.parent ? go.transform.parent.gameObject : null;
 		}
-		referencedGameObject = obj;
+		referencedGameObject = go;
 	}
 	
 }

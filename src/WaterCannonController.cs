@@ -1,4 +1,3 @@
-using KGFUtils.Settings.INI;
 using UnityEngine;
 
 /// <summary>
