@@ -7,9 +7,9 @@ using UnityEngine;
 /// file would place them, runs the engine loop for a few seconds of game time and prints what the
 /// scene's components did.
 /// </summary>
-public static class Program
+public static partial class Program
 {
-	static GameObject Place(string name, GameObject parent = null)
+	internal static GameObject Place(string name, GameObject parent = null)
 	{
 		var go = new GameObject(name);
 		if (parent)
@@ -40,6 +40,8 @@ public static class Program
 		var onPc = Place("OnThisPlatform", level).AddComponent<PlatformCondition>();
 		onPc.platforms = new[] { PlatformCondition.Platform.Webplayer };
 
+		// The other parts of the scene (each in its own file of this partial class).
+
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		EngineLoop.RunSeconds(3);
 		if (EngineLoop.QuitRequested)
@@ -54,6 +56,7 @@ public static class Program
 		Console.WriteLine("  path of the buoy's rigidbody: {0}", DynamicReferencesContainer.GetObjectPath(drift));
 		Console.WriteLine("  platform condition (web player or Linux) holds: {0}", onPc.CheckFulfilled());
 		Console.WriteLine("  screen orientation: {0}", Screen.orientation);
+		// What the other parts did.
 		return 0;
 	}
 }

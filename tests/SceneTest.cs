@@ -20,6 +20,8 @@ public abstract class SceneTest
 		EngineLoop.Reset();
 		PlayerPrefs.DeleteAll();
 		RTComponent.CleanUpStatics();
+		RTTrigger.CleanUp();
+		Command.CleanUp();
 	}
 
 	/// <summary>
