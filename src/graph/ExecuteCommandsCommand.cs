@@ -29,7 +29,6 @@ public class ExecuteCommandsCommand : Command
 
     protected override void Execute(Context context)
     {
-        base.Execute(context);
         waitingForExecutor = true;
         exeCommands.Clear();
         // Null entries are logged and skipped, so one empty slot does not stop the rest.

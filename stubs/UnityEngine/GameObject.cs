@@ -200,6 +200,7 @@ namespace UnityEngine
 					AddComponent(required);
 			}
 			var component = (Component)Activator.CreateInstance(componentType, true);
+			Cloner.FillSerializedDefaults(component);
 			AttachComponent(component);
 			var behaviour = component as MonoBehaviour;
 			if ((object)behaviour != null)

@@ -292,6 +292,26 @@ namespace UnityEngine
 				((Behaviour)target).SetEnabledSilently(behaviour.enabled);
 		}
 
+		/// <summary>
+		/// As the engine's serializer does for a new script: serialized arrays, lists and
+		/// [Serializable] class fields left null get empty instances.
+		/// </summary>
+		internal static void FillSerializedDefaults(Component component)
+		{
+			for (var type = component.GetType(); type != null && !IsCoreType(type) && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(DeclaredFields))
+				{
+					if (!IsSerializedField(field) || field.GetValue(component) != null || typeof(Object).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(string))
+						continue;
+					if (field.FieldType.IsArray)
+						field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+					else if (field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+						field.SetValue(component, Activator.CreateInstance(field.FieldType));
+				}
+			}
+		}
+
 		static bool IsCoreType(Type type)
 		{
 			return type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)
