@@ -41,6 +41,7 @@ public static partial class Program
 		onPc.platforms = new[] { PlatformCondition.Platform.Webplayer };
 
 		// The other parts of the scene (each in its own file of this partial class).
+		BuildFlags(level);
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		EngineLoop.RunSeconds(3);
@@ -57,6 +58,7 @@ public static partial class Program
 		Console.WriteLine("  platform condition (web player or Linux) holds: {0}", onPc.CheckFulfilled());
 		Console.WriteLine("  screen orientation: {0}", Screen.orientation);
 		// What the other parts did.
+		ReportFlags();
 		return 0;
 	}
 }
