@@ -25,11 +25,6 @@ namespace UnityEngine
 
 		Key[] keys;
 
-		public AnimationCurve()
-		{
-			keys = new Key[0];
-		}
-
 		AnimationCurve(Key[] keys)
 		{
 			this.keys = keys;

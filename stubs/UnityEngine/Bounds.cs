@@ -15,9 +15,9 @@ namespace UnityEngine
 			m_Extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 center { get { return m_Center; } }
+		public Vector3 size { get { return m_Extents * 2f; } }
+		public Vector3 extents { get { return m_Extents; } }
 
 		/// <summary>The lowest corner; setting it keeps max.</summary>
 		public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
@@ -27,8 +27,8 @@ namespace UnityEngine
 
 		public void SetMinMax(Vector3 min, Vector3 max)
 		{
-			extents = (max - min) * 0.5f;
-			center = min + extents;
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
 		}
 
 		/// <summary>Grows the box to include point.</summary>
@@ -93,22 +93,6 @@ namespace UnityEngine
 				return false;
 			distance = tMin > 0f ? tMin : 0f;
 			return true;
-		}
-
-		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-		public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Bounds))
-				return false;
-			Bounds b = (Bounds)other;
-			return center.Equals(b.center) && extents.Equals(b.extents);
-		}
-
-		public override int GetHashCode()
-		{
-			return center.GetHashCode() ^ extents.GetHashCode() << 2;
 		}
 
 		public override string ToString()

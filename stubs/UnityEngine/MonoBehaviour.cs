@@ -71,6 +71,12 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, routine);
 		}
 
+		/// <summary>Stops every coroutine this script runs.</summary>
+		public void StopAllCoroutines()
+		{
+			EngineLoop.StopCoroutines(this);
+		}
+
 		/// <summary>Calls the method (no parameters, any accessibility) after time seconds of game time.</summary>
 		public void Invoke(string methodName, float time)
 		{

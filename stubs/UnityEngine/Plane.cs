@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public float distance { get { return m_Distance; } }
 
 		/// <summary>Signed distance; positive on the side the normal points to.</summary>
 		public float GetDistanceToPoint(Vector3 inPt)

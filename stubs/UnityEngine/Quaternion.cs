@@ -7,8 +7,6 @@ namespace UnityEngine
 	/// <summary>A rotation.</summary>
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
-
 		public float x;
 		public float y;
 		public float z;

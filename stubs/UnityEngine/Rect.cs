@@ -19,62 +19,20 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
-		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float x { get { return m_XMin; } }
+		public float y { get { return m_YMin; } }
+		public float width { get { return m_Width; } }
+		public float height { get { return m_Height; } }
 
-		/// <summary>Setting moves the left edge and keeps the right one.</summary>
-		public float xMin
-		{
-			get { return m_XMin; }
-			set
-			{
-				float right = xMax;
-				m_XMin = value;
-				m_Width = right - m_XMin;
-			}
-		}
-
-		/// <summary>Setting moves the top edge and keeps the bottom one.</summary>
-		public float yMin
-		{
-			get { return m_YMin; }
-			set
-			{
-				float bottom = yMax;
-				m_YMin = value;
-				m_Height = bottom - m_YMin;
-			}
-		}
-
-		public float xMax { get { return m_Width + m_XMin; } set { m_Width = value - m_XMin; } }
-		public float yMax { get { return m_Height + m_YMin; } set { m_Height = value - m_YMin; } }
+		public float xMin { get { return m_XMin; } }
+		public float yMin { get { return m_YMin; } }
+		public float xMax { get { return m_Width + m_XMin; } }
+		public float yMax { get { return m_Height + m_YMin; } }
 
 		/// <summary>True for points inside; the minimum edges count as inside, the maximum edges do not.</summary>
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public static bool operator ==(Rect lhs, Rect rhs)
-		{
-			return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-		}
-
-		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Rect))
-				return false;
-			Rect r = (Rect)other;
-			return x.Equals(r.x) && y.Equals(r.y) && width.Equals(r.width) && height.Equals(r.height);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ width.GetHashCode() << 2 ^ y.GetHashCode() >> 2 ^ height.GetHashCode() >> 1;
 		}
 
 		public override string ToString()

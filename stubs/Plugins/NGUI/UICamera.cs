@@ -138,7 +138,8 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Object of the nearest collider on the event layers under a screen point, or null.
+	/// Object of the nearest collider under a screen point on a layer that both the camera draws and
+	/// eventReceiverMask holds, or null.
 	/// </summary>
 	GameObject Raycast(Vector3 screenPos)
 	{
@@ -148,7 +149,8 @@ public class UICamera : MonoBehaviour
 		Ray ray = cam.ScreenPointToRay(screenPos);
 		RaycastHit hit;
 		float dist = cam.farClipPlane - cam.nearClipPlane;
-		if (Physics.Raycast(ray.origin, ray.direction, out hit, dist, (int)eventReceiverMask))
+		int mask = cam.cullingMask & (int)eventReceiverMask;
+		if (Physics.Raycast(ray.origin, ray.direction, out hit, dist, mask))
 			return hit.collider.gameObject;
 		return null;
 	}
