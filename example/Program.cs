@@ -42,6 +42,8 @@ public static partial class Program
 
 		// The other parts of the scene (each in its own file of this partial class).
 		BuildFlags(level);
+		BuildConversation(level);
+		BuildSave(level);
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		EngineLoop.RunSeconds(3);
@@ -59,6 +61,8 @@ public static partial class Program
 		Console.WriteLine("  screen orientation: {0}", Screen.orientation);
 		// What the other parts did.
 		ReportFlags();
+		ReportConversation();
+		ReportSave();
 		return 0;
 	}
 }

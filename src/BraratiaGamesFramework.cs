@@ -64,10 +64,8 @@ public class SaveSaveGameCommand : Command {
 	protected override void Execute(Context context) {
 		base.Execute(context);
 		
-		// The flag is resolved but nothing is written, so this command only runs the base
-		// behaviour.
 		StringGameFlag tempStringFlag = Ref.get<StringGameFlag>(flag);
-		
+		RTSaveGameManager.SaveSaveGame(tempStringFlag ? tempStringFlag.value : name);
 	}
 
 	public override void NameGameobject() {

@@ -748,6 +748,9 @@ public class ConversationLoader : RTBase
         {
             currentState = gameObject.AddComponent<ConversationState>();
         }
+        // A state reused from an earlier load must not keep that load's lines and options.
+        currentState.commands.Clear();
+        currentState.options.Clear();
 
         string line;
         int state = 0;

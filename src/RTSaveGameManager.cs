@@ -51,6 +51,10 @@ public class RTSaveGameManager : RTBase {
 
 	public void DeleteGame( string name )
 	{
+		if ( useFileIO )
+			File.Delete( GetSaveGamePath() + "/" + name + ".save" );
+		else
+			LevelSerializer.SavedGames.Remove( name );
 	}
 
 	/// <summary>
@@ -90,6 +94,7 @@ public class RTSaveGameManager : RTBase {
 			LevelSerializer.LoadSavedLevel( dataAsJson );
 		}
 		else {
+			LevelSerializer.LoadSavedLevel( LevelSerializer.SavedGames[name] );
 		}
 	}
 

@@ -12,7 +12,7 @@ public abstract class SceneTest
 	static SceneTest()
 	{
 		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests"));
-		System.Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(Path.GetDirectoryName(typeof(SceneTest).Assembly.Location), "Data"));
+		System.Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(SceneTest).Assembly.CodeBase).LocalPath), "Data"));
 	}
 
 	protected SceneTest()

@@ -1,0 +1,14 @@
+/// <summary>
+/// Satisfied when the IntGameFlag gameFlag is less than intValue; negation inverts it.
+/// </summary>
+public class ConversationConditionIntGameFlagLess : ConversationCondition
+{
+	public IntGameFlag gameFlag;
+	public int intValue;
+	public bool negation;
+
+	public override bool IsSatisfied()
+	{
+		return (gameFlag.value < intValue) != negation;
+	}
+}
