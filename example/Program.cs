@@ -44,6 +44,8 @@ public static partial class Program
 		BuildFlags(level);
 		BuildConversation(level);
 		BuildSave(level);
+		BuildMenu(level);
+		BuildRendering(level);
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		EngineLoop.RunSeconds(3);
@@ -63,6 +65,8 @@ public static partial class Program
 		ReportFlags();
 		ReportConversation();
 		ReportSave();
+		ReportMenu();
+		ReportRendering();
 		return 0;
 	}
 }

@@ -19,8 +19,8 @@ public class ChangePageCommand : Command
 	bool cancelled;
 
 	/// <summary>
-	/// Takes the first Page found under the PageManager in the scene; this needs a PageManager to
-	/// exist.
+	/// Takes the first Page found under the PageManager in the scene, the page shown at start, from
+	/// which it navigates until the manager has an active page; this needs a PageManager to exist.
 	/// </summary>
 	protected override void Init( )
 	{
@@ -110,5 +110,16 @@ public class ChangePageCommand : Command
 		}
 		shouldSwitchPage = false;
 
+		// The flags are saved, then the page after or before the one shown (or the first or last
+		// page) is shown; running off either end of the list loads sceneName, when one is set.
+		Save();
+		PageManager pm = FindObjectOfType( typeof( PageManager ) ) as PageManager;
+		int index = pm.pages.IndexOf( pm.ActivePage ? pm.ActivePage : page ) + ( navigateTo == Navigation.Next ? 1 : -1 );
+		if( navigateTo == Navigation.First || navigateTo == Navigation.Last )
+			index = navigateTo == Navigation.First ? 0 : pm.pages.Count - 1;
+		if( index >= 0 && index < pm.pages.Count )
+			pm.ActivePage = pm.pages[index];
+		else if( !string.IsNullOrEmpty( sceneName ) )
+			Application.LoadLevel( sceneName );
 	}
 }

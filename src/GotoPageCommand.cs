@@ -92,13 +92,17 @@ public class GotoPageCommand : Command
 			{
 				PlayerPrefs.SetString( "FirstPageToLoad", pageName );
 			}
+			// The level and page left are where LoadLevelAndPageCommand returns to.
+			PageManager pm = FindObjectOfType( typeof( PageManager ) ) as PageManager;
+			PlayerPrefs.SetString( "ReturnToLevel", Application.loadedLevelName );
+			PlayerPrefs.SetString( "ReturnToPage", pm && pm.ActivePage ? pm.ActivePage.name : string.Empty );
 			Debug.Log("goto");
 			Application.LoadLevel( sceneName );
 		}
 		else
 		{
 			// Without a scene, a missing page is looked up by name among all loaded Page objects,
-			// including inactive ones, and the last match wins.
+			// including inactive ones, and the last match wins; the scene's PageManager shows it.
 			if( ! page )
 			{
 				Page[] pages = Resources.FindObjectsOfTypeAll( typeof( Page ) ) as Page[];
@@ -109,6 +113,10 @@ public class GotoPageCommand : Command
 						page = p;
 					}
 				}
+			}
+			if( page )
+			{
+				( FindObjectOfType( typeof( PageManager ) ) as PageManager ).ActivePage = page;
 			}
 		}
 	}

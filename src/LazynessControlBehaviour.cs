@@ -20,13 +20,6 @@ public class LazynessControlBehaviour : ControlBehaviour
 	protected override void Init()
 	{
 		base.Init();
-		Control control = GetControlledObject().GetComponent<Control>();
-		if (control)
-		{
-            // Init subscribes the handler. Enable subscribes again only while no target exists
-            // yet, and Disable removes one subscription.
-            control.ValueChangingEvent += new Control.ValueChangingEventHandler(ValueChanging);
-		}
 	}
 
 	protected override void Enable()
@@ -35,9 +28,10 @@ public class LazynessControlBehaviour : ControlBehaviour
 		Control control = GetControlledObject().GetComponent<Control>();
 		if (control)
 		{
+            // Enable subscribes the handler and Disable removes it, so it is subscribed once.
+            control.ValueChangingEvent += new Control.ValueChangingEventHandler(ValueChanging);
 			if (!targetControl)
 			{
-            		control.ValueChangingEvent += new Control.ValueChangingEventHandler(ValueChanging);
 					// The target lives on a child named LazynessTarget, holding a Control of the
 					// same concrete type as the controlled one.
 					GameObject dampingTarget = needChildByName("LazynessTarget");

@@ -19,6 +19,8 @@ public class NativeMessageCommand : Command
 		string tit = (useDictionary) ? Localization.instance.Get(title) : title;
 		string mes = (useDictionary) ? Localization.instance.Get(message) : message;
 		string o = (useDictionary) ? Localization.instance.Get(ok) : ok;
+		// The native box shows its own OK button, so o is not shown; it blocks until answered.
+		System.Windows.Forms.MessageBox.Show(mes, tit);
 	}
 
 	public override void NameGameobject()

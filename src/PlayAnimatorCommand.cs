@@ -20,7 +20,8 @@ public class PlayAnimatorCommand : Command
 
 	override protected void Execute(Context context)
 	{
-		
+		if(!waitForFinish)
+			base.Execute(context);
 		switch(playMode)
 		{
 		   case PlayMode.Play:

@@ -8,7 +8,6 @@ public class WaitForLoadedCommand : Command
 {
 	protected override void Execute(Context context)
 	{
-		base.Execute(context);
 	}
 
 	public void Done()

@@ -83,8 +83,8 @@ public class WaterCannon : RTTrigger {
 		// Ignored while the controller is missing or hidden.
 		if(controller && controller.gameObject.active)
 		{
-	        // Stopping turns the emitters off here, but starting only sets the flag; Act then
-	        // calls Shooting each tick to emit.
+	        // Stopping turns the emitters off here, but starting only sets the flag and fires
+	        // OnStartShoot; Act then calls Shooting each tick to emit.
 	        if(Ref.get<BoolGameFlag>(isShooting).value)
 	        {
 	            Ref.get<BoolGameFlag>(isShooting).value=false;
@@ -99,6 +99,7 @@ public class WaterCannon : RTTrigger {
 				}
 	        }else{
 	            Ref.get<BoolGameFlag>(isShooting).value=true;
+		        Execute(OnStartShoot, new Context());
 				if(executeTutorialCommand)
 				{
 					executeTutorialCommand.DoExecute(null);

@@ -23,6 +23,8 @@ namespace UnityEngine
 		private float fieldOfViewValue = 60f;
 		private float nearClipPlaneValue = 0.3f;
 		private float farClipPlaneValue = 1000f;
+		private bool orthographicValue;
+		private float orthographicSizeValue = 5f;
 		private bool aspectSet;
 		private float aspectValue;
 		private float depthValue;
@@ -67,6 +69,9 @@ namespace UnityEngine
 		public float near { get { return nearClipPlane; } set { nearClipPlane = value; } }
 		public float farClipPlane { get { return farClipPlaneValue; } set { farClipPlaneValue = value; } }
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
+		public bool orthographic { get { return orthographicValue; } set { orthographicValue = value; } }
+		/// <summary>Half the height of the view of an orthographic camera, in world units.</summary>
+		public float orthographicSize { get { return orthographicSizeValue; } set { orthographicSizeValue = value; } }
 
 		/// <summary>Width over height of the viewport, unless set.</summary>
 		public float aspect
@@ -106,10 +111,22 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get { return targetTextureValue; } set { targetTextureValue = value; } }
 		public DepthTextureMode depthTextureMode { get { return depthTextureModeValue; } set { depthTextureModeValue = value; } }
 
-		/// <summary>The perspective projection of the fields, unless set.</summary>
+		/// <summary>The perspective (or orthographic) projection of the fields, unless set.</summary>
 		public Matrix4x4 projectionMatrix
 		{
-			get { return projectionMatrixSet ? projectionMatrixValue : Matrix4x4.Perspective(fieldOfViewValue, aspect, nearClipPlaneValue, farClipPlaneValue); }
+			get
+			{
+				if (projectionMatrixSet)
+				{
+					return projectionMatrixValue;
+				}
+				if (orthographicValue)
+				{
+					float h = orthographicSizeValue;
+					return Matrix4x4.Ortho(-h * aspect, h * aspect, -h, h, nearClipPlaneValue, farClipPlaneValue);
+				}
+				return Matrix4x4.Perspective(fieldOfViewValue, aspect, nearClipPlaneValue, farClipPlaneValue);
+			}
 			set
 			{
 				projectionMatrixValue = value;
@@ -147,8 +164,11 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Draws nothing. Sends OnPreCull and OnPreRender to the camera's object, OnWillRenderObject to
-		/// the objects of the enabled renderers in the culling mask, then OnPostRender, with current
-		/// set to this camera. A camera already rendering is not rendered again.
+		/// the objects of the enabled renderers in the culling mask, then OnPostRender, then
+		/// OnRenderImage(source, destination) to each enabled script of the camera that has it, with
+		/// current set to this camera: each effect gets the image so far and writes the next one, the
+		/// last one writes the target texture (null: the screen). A camera already rendering is not
+		/// rendered again.
 		/// </summary>
 		public void Render()
 		{
@@ -174,8 +194,33 @@ namespace UnityEngine
 				targetTextureValue.MarkCreated();
 			}
 			gameObject.SendMessage("OnPostRender", null, SendMessageOptions.DontRequireReceiver);
+			RenderImageEffects();
 			currentCamera = previous;
 			rendering = false;
+		}
+
+		private void RenderImageEffects()
+		{
+			var effects = new System.Collections.Generic.List<MonoBehaviour>();
+			foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+			{
+				if (script.enabled && Messages.Find(script.GetType(), "OnRenderImage", 2) != null)
+				{
+					effects.Add(script);
+				}
+			}
+			if (effects.Count == 0)
+			{
+				return;
+			}
+			RenderTexture source = new RenderTexture((int)PixelWidth(), (int)PixelHeight(), 24);
+			source.Create();
+			for (int i = 0; i < effects.Count; i++)
+			{
+				RenderTexture destination = i == effects.Count - 1 ? targetTextureValue : new RenderTexture(source.width, source.height, 24);
+				Messages.Invoke(effects[i], Messages.Find(effects[i].GetType(), "OnRenderImage", 2), new object[] { source, destination });
+				source = destination;
+			}
 		}
 
 		public void SetReplacementShader(Shader shader, string replacementTag)
