@@ -46,6 +46,7 @@ public static partial class Program
 		BuildSave(level);
 		BuildMenu(level);
 		BuildRendering(level);
+		BuildShip(level);
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		EngineLoop.RunSeconds(3);
@@ -67,6 +68,7 @@ public static partial class Program
 		ReportSave();
 		ReportMenu();
 		ReportRendering();
+		ReportShip();
 		return 0;
 	}
 }

@@ -127,13 +127,12 @@ public class AIController : RTComponent
 			
 			currentNode = tempNode;
 
-			// nodeIndex is computed with the same end clamp but steering turns toward currentNode
-			// instead.
+			// Steers towards the node indexForward ahead, clamped to the last node.
 			int nodeIndex = currentNode.index + indexForward < spline.mNodesPreCalc.Count ? currentNode.index + indexForward : spline.mNodesPreCalc.Count - 1;
 
 			Quaternion oldRot = controlledObject.localRotation;
 			
-			controlledObject.LookAt( currentNode.Point );
+			controlledObject.LookAt( spline.mNodesPreCalc[ nodeIndex ].Point );
 
 			// Turns only part of the way each frame; the fraction is angularVelocity times the
 			// frame time, so higher values turn faster.

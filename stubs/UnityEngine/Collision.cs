@@ -15,7 +15,6 @@ namespace UnityEngine
 		}
 
 		public Collider collider { get { return colliderValue; } }
-		public GameObject gameObject { get { return colliderValue.gameObject; } }
 		public Transform transform { get { return colliderValue.transform; } }
 	}
 }
