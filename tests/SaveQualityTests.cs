@@ -233,4 +233,64 @@ public class SaveQualityTests : SceneTest
 		deeper.Execute();
 		Assert.Equal(1, cam.depth);
 	}
+
+	[Fact]
+	public void AQualityLevelActivatesItsPresetAndSetsEverySlotsDepthMode()
+	{
+		Place<Water>("Water");
+		var setup = Place("CameraSetup");
+		var slots = new[] { Place<CameraSetupSlot>("Main", setup), Place<CameraSetupSlot>("Map", setup) };
+		foreach (var slot in slots)
+			slot.gameObject.AddComponent<Camera>();
+		setup.AddComponent<CameraSetup>();
+		var cam = Place<Camera>("PlayerCamera");
+		cam.gameObject.AddComponent<RTCamera>();
+		var menu = Place("Menu");
+		var fastest = Place<QualityLevel>("0_Fastest", menu);
+		fastest.depthTextureMode = DepthTextureMode.None;
+		fastest.waterQuality = 0;
+		var good = Place<QualityLevel>("3_Good", menu);
+		fastest.gameObject.active = good.gameObject.active = false;
+		menu.AddComponent<QualityManager>();
+		Place<SetQualityCommand>("ToFastest", Place("FastestButton")).level = "Fastest";
+		var choose = GameObject.Find("FastestButton").AddComponent<RTTrigger>();
+		EngineLoop.RunFrame();
+		Assert.True(good.gameObject.active);
+		Assert.Equal(new[] { DepthTextureMode.Depth, DepthTextureMode.Depth, DepthTextureMode.Depth },
+			new[] { slots[0].depthTextureMode, slots[1].depthTextureMode, cam.depthTextureMode });
+
+		choose.Execute();
+		Assert.True(fastest.gameObject.active);
+		Assert.Same(fastest, QualityLevel.Current);
+		Assert.Equal(new[] { DepthTextureMode.None, DepthTextureMode.None, DepthTextureMode.None },
+			new[] { slots[0].depthTextureMode, slots[1].depthTextureMode, cam.depthTextureMode });
+		Assert.Equal(0, Water.Instance.quality);
+	}
+
+	[Fact]
+	public void MissionsWithoutAnAutosaveAreLocked()
+	{
+		var manager = Place<RTSaveGameManager>("SaveGames");
+		manager.SaveGame("RTAUTOSAVE#Kampagne1Mission1_2026");
+		var menu = Place("Missions");
+		menu.active = false;
+		var buttons = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			buttons[i] = Place<UIButtonCommand>("Mission" + (i + 1), menu).gameObject;
+			Place<UILabel>("Label", buttons[i]).gameObject.AddComponent<UILocalize>().key = "Kampagne1Mission" + (i + 1);
+		}
+		var adjust = menu.AddComponent<AdjustMission>();
+		adjust.manager = manager;
+		adjust.localizePrefix = "Kampagne1";
+		adjust.lockKey = "Locked";
+		adjust.buttons = buttons;
+		menu.active = true;
+		EngineLoop.RunFrame();
+
+		var labels = menu.GetComponentsInChildren<UILabel>();
+		Assert.Equal(new object[] { 1f, "Kampagne1Mission1", true, 0.5f, "Locked", false },
+			new object[] { labels[0].alpha, labels[0].GetComponent<UILocalize>().key, buttons[0].GetComponent<UIButtonCommand>().enabled,
+				labels[1].alpha, labels[1].GetComponent<UILocalize>().key, buttons[1].GetComponent<UIButtonCommand>().enabled });
+	}
 }
