@@ -17,11 +17,6 @@ public class LazynessControlBehaviour : ControlBehaviour
         set { dampingFactor = 2.0f / (1.0f + value); }
     }
 
-	protected override void Init()
-	{
-		base.Init();
-	}
-
 	protected override void Enable()
 	{
 		base.Enable();

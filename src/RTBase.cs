@@ -348,18 +348,7 @@ public class RTBase : MonoBehaviour
 
 	public T[] FindChildren<T>() where T : Component
 	{
-
-		var res = new List<T>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			if (transform.GetChild(i).GetComponent<T>() != null)
-			{
-				res.Add(transform.GetChild(i).GetComponent<T>());
-			}
-
-
-		}
-		return res.ToArray();
+		return Util.FindChildren<T>(gameObject);
 	}
 
 

@@ -220,38 +220,14 @@ namespace UnityEngine
 			return m;
 		}
 
-		/// <summary>Translation * rotation * scale.</summary>
+		/// <summary>Translation * rotation * scale: the columns are the rotated, scaled axes.</summary>
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
-			float x = q.x * 2f;
-			float y = q.y * 2f;
-			float z = q.z * 2f;
-			float xx = q.x * x;
-			float yy = q.y * y;
-			float zz = q.z * z;
-			float xy = q.x * y;
-			float xz = q.x * z;
-			float yz = q.y * z;
-			float wx = q.w * x;
-			float wy = q.w * y;
-			float wz = q.w * z;
-			Matrix4x4 m;
-			m.m00 = (1f - (yy + zz)) * s.x;
-			m.m10 = (xy + wz) * s.x;
-			m.m20 = (xz - wy) * s.x;
-			m.m30 = 0f;
-			m.m01 = (xy - wz) * s.y;
-			m.m11 = (1f - (xx + zz)) * s.y;
-			m.m21 = (yz + wx) * s.y;
-			m.m31 = 0f;
-			m.m02 = (xz + wy) * s.z;
-			m.m12 = (yz - wx) * s.z;
-			m.m22 = (1f - (xx + yy)) * s.z;
-			m.m32 = 0f;
-			m.m03 = pos.x;
-			m.m13 = pos.y;
-			m.m23 = pos.z;
-			m.m33 = 1f;
+			Matrix4x4 m = identity;
+			m.SetColumn(0, q * Vector3.right * s.x);
+			m.SetColumn(1, q * Vector3.up * s.y);
+			m.SetColumn(2, q * Vector3.forward * s.z);
+			m.SetColumn(3, new Vector4(pos.x, pos.y, pos.z, 1f));
 			return m;
 		}
 
