@@ -716,6 +716,53 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
+	public void ALabelShowsAFlagValueWithTheLanguagesSeparator()
+	{
+		var distance = Place<FloatGameFlag>("Distance");
+		distance.value = 12.5f;
+		var label = Place<UILabel>("DistanceLabel");
+		var show = Place("Show");
+		var text = Place<SetTextCommand>("0_Text", show, c => { c.text = "Float1"; c.textObject = label; c.floatGameFlag1 = distance; });
+		text.gameObject.AddComponent<KGFUILocalize>().key = "Separator";
+		var trigger = Run(show);
+		Assert.Equal("12,50", label.text);
+		Localization.instance.currentLanguage = "EN";
+		trigger.Execute();
+		Assert.Equal("12.50", label.text);
+	}
+
+	[Fact]
+	public void AHotspotFiresOnlyWhenPressAndReleaseHitIt()
+	{
+		var keys = Place<KeyManager>("Keys");
+		keys.key.Add("Hotspot");
+		keys.keyCode.Add(KeyCode.E);
+		keys.keyCode2.Add(KeyCode.None);
+		Place<Camera>("UI").gameObject.AddComponent<UICamera>();
+		Place<Camera>("Eye").gameObject.AddComponent<HotspotCamera>();
+		var opened = Place<IntGameFlag>("Opened");
+		var chest = Place("Chest");
+		chest.transform.position = new Vector3(0, 0, 5);
+		chest.AddComponent<BoxCollider>();
+		Place<SetIntGameFlagCommand>("0_Open", chest, c => { c.intGameFlag = opened; c.setMode = SetIntGameFlagCommand.SetMode.PlusOne; });
+		chest.AddComponent<HotspotTrigger>();
+		EngineLoop.RunFrame();
+
+		Input.PressKey(KeyCode.E);
+		EngineLoop.RunFrame();
+		Input.ReleaseKey(KeyCode.E);
+		EngineLoop.RunFrame();
+		Assert.Equal(1, opened.value);
+
+		Input.PressKey(KeyCode.E);
+		EngineLoop.RunFrame();
+		chest.transform.position = new Vector3(10, 0, 5);
+		Input.ReleaseKey(KeyCode.E);
+		EngineLoop.RunFrame();
+		Assert.Equal(1, opened.value);
+	}
+
+	[Fact]
 	public void AHotspotSwitchedOffCannotBeHit()
 	{
 		var chest = Place<HotspotTrigger>("Chest");
