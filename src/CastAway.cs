@@ -47,9 +47,9 @@ public class CastAwayAgainCommand : Command {
 
 
 /// <summary>
-/// Each Act without triggerZoneControlled fires OnRescueFailed unless a click or joystick press
-/// this frame or earlier hit a CastAway; rescueSuccess stays true until TriggerCastAwayTrigger
-/// resets it.
+/// Without triggerZoneControlled, a click or joystick press that hits no CastAway fires
+/// OnRescueFailed unless an earlier press hit one; rescueSuccess stays true until
+/// TriggerCastAwayTrigger resets it.
 /// </summary>
 public class RescueGame : RTTrigger {
 
@@ -135,6 +135,9 @@ public class RescueGame : RTTrigger {
 			}
 		}
 		
+		if( !rescueSuccess ) {
+			RescueFailed();
+		}
 	}
 
 	/// <summary>
@@ -234,10 +237,6 @@ public class RescueGame : RTTrigger {
 					if( Input.GetAxis("JFire1") == 1f ) {
 						FindCastAway( Input.mousePosition  );
 					}
-				}
-
-				if( !rescueSuccess ) {
-					RescueFailed();
 				}
 			}else{
 				if( KeyManager.KeyDown("RescuePerson") ) {

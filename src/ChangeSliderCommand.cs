@@ -15,7 +15,7 @@ public class ChangeSliderCommand : Command
 		if(flag && slider)
 		{
 			// Clamped to 0..1, the slider range; e.g. 1.4 becomes 1.
-			var f = gameFlag.value;
+			var f = flag.value;
 			
 			f = f < 0 ? 0 : f;
 			f = f > 1 ? 1 : f;

@@ -37,8 +37,8 @@ public class Fire : RTTrigger
     /// </summary>
     private float leftFireTime;
     /// <summary>
-    /// Fraction of the original emission rate, from 0 to 1; only updated on hits while fillSprite
-    /// is set.
+    /// Fraction of the original emission rate, from 0 to 1; follows the rate while fillSprite is
+    /// set.
     /// </summary>
     private float perCent = 1;
 
@@ -151,6 +151,7 @@ public class Fire : RTTrigger
 
 			currentEmissionrate = originalEmissionrate;
 			pS.emissionRate = currentEmissionrate;
+			perCent = 1;
 		}
 	}
 	
@@ -178,9 +179,7 @@ public class Fire : RTTrigger
 					currentEmissionrate = Mathf.Lerp(currentEmissionrate,originalEmissionrate,smoothingEnflame * Time.deltaTime);
 				    if (fillSprite)
 				    {
-				        // Local value: regrowth updates the sprite but not the value GetPercent
-				        // returns.
-				        float perCent = 1;
+				        perCent = 1;
 				        if (currentEmissionrate < 0)
 				        {
 				            perCent = 0;
@@ -195,6 +194,7 @@ public class Fire : RTTrigger
 					if(currentEmissionrate >= originalEmissionrate - 0.01)
 					{ 
 						currentEmissionrate = originalEmissionrate;
+						perCent = 1;
 					}
 
 					if(pS)
@@ -234,6 +234,7 @@ public class Fire : RTTrigger
                         particleSmoke.Clear();
                         currentEmissionrate = originalEmissionrate;
                         pS.emissionRate = currentEmissionrate;
+                        perCent = 1;
                         pS.Clear();
                         pS.Play();
                     }

@@ -22,6 +22,7 @@ public class RTDistanceTravelled : MonoBehaviour {
 
 	void Start ()
 	{
+		posBefore = unit.transform.position;
 		// Requires a parent and a grandparent; the name of the grandparent forms stateName, e.g.
 		// "Ship1" gives "StateShip1Distance".
 		parentName = transform.parent.transform.parent.name;
@@ -35,8 +36,6 @@ public class RTDistanceTravelled : MonoBehaviour {
 		// Height is ignored so bobbing on waves adds nothing to the distance.
 		posDiff.y = 0;
 
-		// On the first frame posBefore is zero, so a unit far from the origin gives a large step
-		// that this check discards.
 		if (posDiff.magnitude < maxDiff) {
 			distanceTravelled += posDiff.magnitude;
 		}

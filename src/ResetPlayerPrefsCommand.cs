@@ -73,6 +73,7 @@ public class ResetPlayerPrefsCommand : Command
 		cachedFloat = new float[exceptFloats.Length];
 		cachedInt = new int[exceptInts.Length];
 		cachedString = new string[exceptStrings.Length];
+		cachedVector2 = new Vector2[exceptVector2s.Length];
 
 		for (int i = 0; i < exceptBools.Length; i++) {
 			cachedBools[i] = exceptBools[i].Ref().value;
@@ -88,6 +89,10 @@ public class ResetPlayerPrefsCommand : Command
 
 		for (int i = 0; i < exceptStrings.Length; i++) {
 			cachedString[i] = exceptStrings[i].Ref().value;
+		}
+
+		for (int i = 0; i < exceptVector2s.Length; i++) {
+			cachedVector2[i] = exceptVector2s[i].Ref().value;
 		}
 	}
 
@@ -113,6 +118,12 @@ public class ResetPlayerPrefsCommand : Command
 		for (int i = 0; i < exceptStrings.Length; i++) {
 			StringGameFlag flag = exceptStrings[i].Ref();
 			flag.value = cachedString[i];
+			flag.Save();
+		}
+
+		for (int i = 0; i < exceptVector2s.Length; i++) {
+			Vector2GameFlag flag = exceptVector2s[i].Ref();
+			flag.value = cachedVector2[i];
 			flag.Save();
 		}
 	}

@@ -28,7 +28,7 @@ public class SetSampleCommand : Command
             else
             {
                 force.SetKinematic(false);
-                force.SetSampleRate(sampleRate);
+                force.SetSampleRate(sampleRate, ignoreMaximum);
             }
         }
 	}

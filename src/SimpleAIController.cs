@@ -139,9 +139,7 @@ public class SimpleAIController : RTComponent
         int nextNodeIndex = 1;
         if (currentNode != null)
         {
-            // nextNodeIndex is one less than the current index, so the steering below aims at the
-            // node before currentNode.
-            nextNodeIndex = currentNode.index - 1;
+            nextNodeIndex = currentNode.index;
 
             distance = Vector2.Distance(new Vector2( thruster.transform.position.x, thruster.transform.position.z ),
 				new Vector2(currentNode.Point.x, currentNode.Point.z));
@@ -163,19 +161,15 @@ public class SimpleAIController : RTComponent
                 {
 					if( (nextNodeIndex + 1) > GetComponent<SplineController>().splineDetail - 1 )
                     {
-                        currentNode = spline.mNodesPreCalc[0];
-                       
+						// Without looping, movement stops at the end of the path.
+						StopMovement();
                     }
                     else
                     {
                         currentNode = spline.mNodesPreCalc[nextNodeIndex + 1];
                     }
-					
-						// Without looping, movement stops as soon as the first node within range
-						// is reached.
-						StopMovement();
-                  
                 }
+                nextNodeIndex = currentNode.index;
             }
         }
         else if (spline.mNodesPreCalc.Count > 0)

@@ -46,6 +46,28 @@ public class CommandTests : SceneTest
 	}
 
 	[Fact]
+	public void AResetOfAllButChosenFlagsKeepsThemAndClearsTheRest()
+	{
+		var spot = Place<Vector2GameFlag>("Spot");
+		spot.value = new Vector2(3, 4);
+		spot.Save();
+		var score = Place<IntGameFlag>("Score");
+		score.value = 7;
+		score.Save();
+		var trigger = Place("Trigger");
+		var reset = Step<ResetPlayerPrefsCommand>(trigger, "1");
+		reset.resetMode = ResetPlayerPrefsCommand.ResetMode.AllExcept;
+		reset.exceptBools = new BoolGameFlag[0];
+		reset.exceptFloats = new FloatGameFlag[0];
+		reset.exceptInts = new IntGameFlag[0];
+		reset.exceptStrings = new StringGameFlag[0];
+		reset.exceptVector2s = new[] { spot };
+		trigger.AddComponent<RTTrigger>().Execute();
+		Assert.Equal(new Vector2(3, 4), spot.value);
+		Assert.Equal(0, score.value);
+	}
+
+	[Fact]
 	public void FlagsComeBackAfterARestart()
 	{
 		var trigger = Place("Trigger");

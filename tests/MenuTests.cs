@@ -377,6 +377,8 @@ public class MenuTests : SceneTest
 	{
 		var volume = Place<FloatGameFlag>("Volume");
 		volume.value = 1.4f;
+		var settings = Place<FloatGameFlag>("SettingsVolume");
+		settings.gameObject.AddComponent<FixedGameObjectRef>().obj = volume.gameObject;
 		var slider = Place<UISlider>("VolumeSlider");
 		var bar = Place<UIScrollBar>("Scroll");
 		var sprite = Place<UISprite>("Flag");
@@ -391,7 +393,7 @@ public class MenuTests : SceneTest
 		row.AddComponent<UILabel>();
 
 		var edit = Place("Edit");
-		Place<ChangeSliderCommand>("0_Slider", edit, c => { c.gameFlag = volume; c.slider = slider; });
+		Place<ChangeSliderCommand>("0_Slider", edit, c => { c.gameFlag = settings; c.slider = slider; });
 		Place<ScrollBarCommand>("1_Scroll", edit, c => c.scrollBar = bar);
 		Place<ChangeSpriteCommand>("2_Sprite", edit, c => { c.sprite = sprite; c.spriteName = "FlagEN"; });
 		Place<InactivateButtonCommand>("3_Grey", edit, c => c.button = button);

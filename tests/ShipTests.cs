@@ -336,7 +336,7 @@ public class ShipTests : SceneTest
 	{
 		Water();
 		Seabed(-10);
-		var ship = BuildShip("Ship", new Vector3(0, 0.4f, 0));
+		var ship = BuildShip("Ship", new Vector3(0, 0.4f, 50));
 		ship.go.transform.rotation = Quaternion.Euler(0, 90, 0);
 		var controls = ship.thrust.transform.parent.gameObject;
 		var compass = Place<CompassControl>("Compass", controls);
@@ -478,8 +478,10 @@ public class ShipTests : SceneTest
 	}
 
 	// Job 59.
-	[Fact]
-	public void TheAIShipFollowsItsSpline()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheAIShipFollowsItsSpline(bool lowQualityHacks)
 	{
 		Water();
 		var ship = BuildShip("AIShip", new Vector3(0, 0.4f, 0));
@@ -492,6 +494,8 @@ public class ShipTests : SceneTest
 		ai.rudder = ship.rudder;
 		ai.thruster = ship.thruster;
 		ai.indexForward = 10;
+		ai.lowQualityHacks = lowQualityHacks;
+		ai.lowQualityDistance = 30;
 		route.SetActive(true);
 		EngineLoop.RunSeconds(5);
 		Assert.Equal(1f, ship.thrust.Value);
@@ -509,7 +513,8 @@ public class ShipTests : SceneTest
 		Assert.True(worst < 15, "off the route by " + worst);
 		Assert.False(ai.working);
 		Assert.Equal(0f, ship.thrust.Value);
-		Assert.True(Vector3.Distance(ship.go.transform.position, points[3]) < 10, "ended at " + ship.go.transform.position);
+		// The cheap steering stops once the last node lies within lowQualityDistance.
+		Assert.True(Vector3.Distance(ship.go.transform.position, points[3]) < (lowQualityHacks ? ai.lowQualityDistance : 10), "ended at " + ship.go.transform.position);
 		Assert.InRange(Heading(ship.go.transform), 30f, 120f);
 	}
 
@@ -910,6 +915,8 @@ public class ShipTests : SceneTest
 		Assert.True(half.CheckFulfilled());
 		EngineLoop.RunSeconds(10);
 		Assert.Equal(4, fire.particle.emissionRate, 3);
+		Assert.Equal(1, fire.GetPercent());
+		Assert.False(half.CheckFulfilled());
 
 		var incinderate = Place<IncinderateFireCommand>("Incinderate");
 		incinderate.fire = fire;
@@ -921,6 +928,7 @@ public class ShipTests : SceneTest
 		Assert.Contains("OnIncinderate", log.events);
 		Assert.True(fireObject.collider.enabled);
 		Assert.Equal(4, fire.particle.emissionRate, 3);
+		Assert.Equal(1, fire.GetPercent());
 
 		var stop = Place<PlayFireCommand>("Stop");
 		stop.fire = fire;
@@ -997,10 +1005,15 @@ public class ShipTests : SceneTest
 		gameObject.SetActive(true);
 		var takeAboard = Place<TriggerRescueCommand>("TakeAboard");
 		takeAboard.rescue = game;
-		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+		EngineLoop.RunFrame();
+		Assert.Empty(gameLog.events);
+		Input.PressKey(KeyCode.Mouse0);
+		EngineLoop.RunFrame();
+		Input.ReleaseKey(KeyCode.Mouse0);
 		EngineLoop.RunFrame();
 		Assert.Equal(new[] { "OnRescueFailed" }, gameLog.events);
 
+		Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 		Input.PressKey(KeyCode.Mouse0);
 		EngineLoop.RunFrame();
 		Input.ReleaseKey(KeyCode.Mouse0);
@@ -1359,6 +1372,13 @@ public class ShipTests : SceneTest
 		context["CollidingObject"] = ship.go;
 		parking.DoExecute(context);
 		Assert.True(ship.body.isKinematic);
+		var detail = Place<SetSampleCommand>("Detail");
+		detail.container = container;
+		detail.sampleRate = 8;
+		detail.ignoreMaximum = true;
+		detail.DoExecute(context);
+		Assert.False(ship.body.isKinematic);
+		Assert.Equal(8, ship.buoyancy.SamplesX);
 
 		var hull = Place<BoxCollider>("Hull", ship.go);
 		var swap = Place<ChangeBouyancyColliderCommand>("Swap");
