@@ -76,6 +76,9 @@ public class ChangePageCommand : Command
 		List<Command> parallelCommands = new List<Command>(Command.parallelExecutedCommands);
 		foreach( Command command in parallelCommands ) 
 		{
+			// Destroyed commands may still be in the list, and the Unity null check skips them.
+			if( !command )
+				continue;
 			// Commands outside this one's hierarchy are cancelled and waited for, while those
 			// inside it are finished at once.
 			if( HasAncestor( command.gameObject ) == false )
@@ -93,6 +96,8 @@ public class ChangePageCommand : Command
 		List<RTTrigger> parallelTriggers = new List<RTTrigger>( RTTrigger.parallelExecutedTriggers );
 		foreach( RTTrigger trigger in parallelTriggers ) 
 		{
+			if( !trigger )
+				continue;
 			// Triggers outside the hierarchy are only waited for, not cancelled.
 			if( HasAncestor( trigger.gameObject ) == false )
 			{

@@ -54,7 +54,15 @@ public class DialogSystem : RTComponent
 
 		ConversationLoader loader = GetComponent<ConversationLoader>();
 		loader.conversationFile = conversationFile;
+		Conversation lastLoaded = loader.conversation;
 		loader.loadConversation();
+		// A script that does not load leaves the loader's last conversation: no dialog runs then.
+		if (loader.conversation == lastLoaded)
+		{
+			if (caller)
+				caller.ForceFinish(false);
+			return;
+		}
 		conversation = loader.conversation;
 
 		roles.Clear();

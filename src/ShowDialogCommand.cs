@@ -98,7 +98,6 @@ public class ShowDialogCommand : Command
 	{
 		base.ForceFinish (successful);
 		FinishSpeach();
-		Finish();
 	}
 
 	public void ConvertConversationFileToResource(){

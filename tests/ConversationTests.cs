@@ -96,6 +96,16 @@ public class ConversationTests : SceneTest
 	}
 
 	[Fact]
+	public void AScriptThatDoesNotLoadStartsNoDialogAndFailsTheCommand()
+	{
+		show.conversationFileResourcePath = "Missing";
+		talk.Execute();
+		Assert.False(DialogSystem.isDialogRunning());
+		Assert.False(talk.IsExecuting());
+		Assert.False(show.successful);
+	}
+
+	[Fact]
 	public void AnAttentionSignWaitsUntilTheDialogEnds()
 	{
 		GameObject signObject = Place("Sign");

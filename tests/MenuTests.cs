@@ -203,10 +203,13 @@ public class MenuTests : SceneTest
 	public void LoadSceneShowsTheLoadingScreenAndLoadsBehindIt()
 	{
 		LoadingScreen nextScreen = null;
+		PageManager nextMenu = null;
 		EngineLoop.RegisterLevel("LoadingHarbour", () =>
 		{
 			nextScreen = Place<LoadingScreen>("LoadingScreen");
 			Place<DisableLoadingsScreenCommand>("0_Hide", Place("Ready")).loadingScreen = nextScreen;
+			nextMenu = Menu("Map", "Pause");
+			Place<ChangePageCommand>("0_Next", Place("Next", nextMenu.pages[0].gameObject)).sceneName = "";
 		});
 		var loading = Place<IsLevelLoadingBool>("IsLevelLoading");
 		var screen = Place<LoadingScreen>("LoadingScreen");
@@ -237,6 +240,9 @@ public class MenuTests : SceneTest
 		Assert.True(nextScreen.isActive());
 		Run(GameObject.Find("Ready"));
 		Assert.False(nextScreen.isActive());
+		Run(GameObject.Find("Next"));
+		EngineLoop.RunFrame();
+		Assert.Equal(new[] { false, true }, Shown(nextMenu));
 	}
 
 	[Fact]
