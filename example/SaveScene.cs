@@ -52,14 +52,16 @@ public static partial class Program
 		compatibilityCheck.minVideoMemory = 512;
 		check.AddComponent<RTTrigger>().Execute();
 
-		// The player's camera takes the settings of the "Main" slot.
+		// The player's camera takes the settings of the "Main" slot, which reflects the ocean.
 		var cameras = Place("CameraSetup", level);
 		var main = Place("Main", cameras).AddComponent<Camera>();
 		main.enabled = false;
 		main.depth = 1;
 		main.far = 800;
 		main.clearFlags = CameraClearFlags.SolidColor;
-		main.gameObject.AddComponent<CameraSetupSlot>().depthTextureMode = DepthTextureMode.Depth;
+		var mainSlot = main.gameObject.AddComponent<CameraSetupSlot>();
+		mainSlot.depthTextureMode = DepthTextureMode.Depth;
+		mainSlot.reflections = true;
 		cameras.AddComponent<CameraSetup>();
 		playerCamera = Place("PlayerCamera", level).AddComponent<Camera>();
 		playerCamera.gameObject.AddComponent<RTCamera>();

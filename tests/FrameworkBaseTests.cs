@@ -178,6 +178,26 @@ public class FrameworkBaseTests : SceneTest
 		Assert.Null(DynamicReferencesContainer.GetObjectFromPath("/Level/Boat:Rigidbody"));
 	}
 
+	// Job 15.
+	[Fact]
+	public void TheEditorListsTheFloatsOfItsHierarchyAndReachesOneByItsPath()
+	{
+		var editor = Place<RTCoolEditor>("Tuning");
+		Place<WaterConfig>("Ocean", editor.gameObject).distortParams = new WaterConfig.DistortParams();
+		var scores = Place<FloatListGameFlag>("Scores", editor.gameObject);
+		scores.floatList = new List<float> { 1, 2 };
+		editor.configureNewFields();
+		Assert.Contains("/Ocean:WaterConfig.amplitude", editor.configOrder);
+		Assert.Contains("/Ocean:WaterConfig.distortParams.bumpWaves", editor.configOrder);
+		Assert.DoesNotContain("/Scores:FloatListGameFlag.floatList", editor.configOrder);
+		Assert.Equal(editor.configOrder.Count, editor.configList.Count);
+
+		Assert.Equal(1.44f, editor.getFieldValue("/Ocean:WaterConfig.distortParams.bumpWaves"));
+		editor.setFieldValue("/Scores:FloatListGameFlag.floatList#1", 5f);
+		Assert.Equal(new List<float> { 1, 5 }, scores.floatList);
+		Assert.Equal(5f, editor.getFieldValue("/Scores:FloatListGameFlag.floatList#1"));
+	}
+
 	[Theory]
 	[InlineData("2020-01-01", true)]
 	[InlineData("", false)]

@@ -53,6 +53,36 @@ public class RenderingTests : SceneTest
 		return camera;
 	}
 
+	// Job 35
+	[Fact]
+	public void ALightmapConfigIsSwitchedAtTheReadyPointOrAtOnce()
+	{
+		var material = new Material(Shader.Find("Lightmapped"));
+		material.SetTexture("_LightMap", new Texture2D(4, 4) { name = "Day" });
+		Place<MeshRenderer>("Quay").sharedMaterial = material;
+		var manager = Place<LightmapManager>("Lightmaps");
+		manager.instantSwitchAllowed = false;
+		manager.FillLists();
+		var night = Place<LightmapConfig>("Night");
+		night.lightmaps = new[] { "Lightmaps/Night" };
+		var use = Place<UseLightmapConfigCommand>("1_Use");
+		use.config = night;
+		Trigger(use).Execute();
+		Assert.Null(manager.currentConfig);
+		Assert.NotNull(material.GetTexture("_LightMap"));
+
+		Trigger(Place<ReadyToSwitchLightmapCommand>("1_Ready")).Execute();
+		Assert.Same(night, manager.currentConfig);
+		Assert.Null(material.GetTexture("_LightMap"));
+
+		var day = Place<LightmapConfig>("Day");
+		day.lightmaps = new string[0];
+		use.config = day;
+		use.waitUntilReadyToSwitch = false;
+		use.DoExecute(null);
+		Assert.Same(day, manager.currentConfig);
+	}
+
 	// Job 46
 	[Fact]
 	public void ACutsceneCommandThatWaitsFinishesAfterTheTakesLength()

@@ -1231,6 +1231,32 @@ public class ShipTests : SceneTest
 		Assert.True(many.CheckFulfilled());
 	}
 
+	// Job 54.
+	[Fact]
+	public void OnItsThreadARayOverTheMeshTriangleHitsItAndOneBesideItMisses()
+	{
+		var floor = Place<MeshCollider>("Floor");
+		floor.sharedMesh = new Mesh { vertices = new[] { Vector3.zero, new Vector3(0, 0, 10), new Vector3(10, 0, 0) }, triangles = new[] { 0, 1, 2 } };
+		floor.transform.position = new Vector3(5, 1, 0);
+		var rays = floor.gameObject.AddComponent<RaycastThread>();
+		rays.collider = floor;
+		var over = new Raycast { ray = new Ray(new Vector3(7, 5, 2), -Vector3.up), maxDistance = 10 };
+		var beside = new Raycast { ray = new Ray(new Vector3(20, 5, 2), -Vector3.up), maxDistance = 10 };
+		// Results come one frame late: the batch is handed to the thread at the next frame's first
+		// request and read back at the one after.
+		for (int frame = 0; frame < 3; frame++)
+		{
+			EngineLoop.RunFrame();
+			rays.raycast(ref over);
+			rays.raycast(ref beside);
+			System.Threading.Thread.Sleep(50);
+		}
+		Assert.True(over.hit);
+		Assert.Equal(new Vector3(7, 1, 2), over.hitPoint);
+		Assert.Equal(4f, over.hitDistance, 4);
+		Assert.False(beside.hit);
+	}
+
 	// Job 53.
 	[Fact]
 	public void TheGliderHullIsBrakedByTheWaterMoreThanByTheAir()
