@@ -261,23 +261,13 @@ namespace UnityEngine
 		/// <summary>The 3x3 rotation matrix, m[row, column].</summary>
 		static float[,] ToMatrix(Quaternion q)
 		{
-			float x = q.x * 2f;
-			float y = q.y * 2f;
-			float z = q.z * 2f;
-			float xx = q.x * x;
-			float yy = q.y * y;
-			float zz = q.z * z;
-			float xy = q.x * y;
-			float xz = q.x * z;
-			float yz = q.y * z;
-			float wx = q.w * x;
-			float wy = q.w * y;
-			float wz = q.w * z;
+			// Column j is the rotated j-th axis.
+			Vector3 right = q * Vector3.right, up = q * Vector3.up, forward = q * Vector3.forward;
 			return new float[,]
 			{
-				{ 1f - (yy + zz), xy - wz, xz + wy },
-				{ xy + wz, 1f - (xx + zz), yz - wx },
-				{ xz - wy, yz + wx, 1f - (xx + yy) },
+				{ right.x, up.x, forward.x },
+				{ right.y, up.y, forward.y },
+				{ right.z, up.z, forward.z },
 			};
 		}
 
