@@ -47,7 +47,6 @@ public class PlaneLookAtBehaviour : RTBehaviour {
 		// up, so the view stays inside that plane.
 		Vector3 newUp = Math3d.ProjectPointOnPlane(up, planeOrigin, t.position);
 		
-		// This rotates this component's own transform, not controlledObject.
-		transform.LookAt(newUp, up);
+		controlledObject.transform.LookAt(newUp, up);
 	}
 }

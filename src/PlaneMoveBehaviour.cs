@@ -45,7 +45,6 @@ public class PlaneMoveBehaviour : RTBehaviour {
 		// a plane through the object.
 		Vector3 newPos = Math3d.ProjectPointOnPlane(up, planeOrigin, t.position);
 		
-		// This writes this component's own transform, not controlledObject.
-		transform.position = newPos;
+		controlledObject.transform.position = newPos;
 	}
 }

@@ -328,9 +328,9 @@ public class RTFirstPersonContoller : RTBehaviour
             velocity = velocity.normalized * maxVelocity;
         }
 
-        // The slide runs before the split into vertical and horizontal parts, so both parts see
-        // velocity already turned along any surface ahead.
-        velocity = slide(position, velocity);
+        // The slide turns only the horizontal part along any surface ahead; the vertical part is
+        // left to the height keeping below.
+        velocity = slide(position, new Vector3(velocity.x, 0, velocity.z)) + Vector3.up * velocity.y;
 
         // basic = keep contant distance value
 

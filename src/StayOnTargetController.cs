@@ -101,6 +101,10 @@ public class StayOnTargetController : RTComponent {
 			if( !usedInMenu ) {
 				StopOnInput();
 			}
+			// Steering keys may have stopped the autopilot above, leaving the rudders at zero.
+			if( !working ) {
+				return;
+			}
 
 			// Angle is 0..180 degrees, so the rudder setting is at most factor, e.g. 90 degrees
 			// with factor 1 gives 0.5.

@@ -10,8 +10,7 @@ public class TwoEngineController : MonoBehaviour
 	public FloatControl rightThrustControl;
 
 	/// <summary>
-	/// Joystick zero-reset fires only after a move, but nothing shown sets this true, so the reset
-	/// branch is never taken.
+	/// Set once the joystick leaves its dead zone, so releasing it resets the thrust to zero once.
 	/// </summary>
 	private bool joystickMoved = false;
 
@@ -161,6 +160,7 @@ public class TwoEngineController : MonoBehaviour
 				fixedThrustLeft = jvertical;
 				fixedThrustRight = jvertical;
 				thrustFixed = true;
+				joystickMoved = true;
 			}
 			else if(joystickMoved)
 			{

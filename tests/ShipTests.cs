@@ -304,6 +304,30 @@ public class ShipTests : SceneTest
 		Assert.Equal(Vector3.zero, ship.velocity);
 	}
 
+	[Fact]
+	public void ReleasingTheJoystickCentresTheThrustAndTheRudder()
+	{
+		Input.ConnectJoystick("Pad");
+		var left = Place<ThrusterControl>("Left");
+		var right = Place<ThrusterControl>("Right");
+		var two = Place<TwoEngineController>("Two");
+		two.leftThrustControl = left;
+		two.rightThrustControl = right;
+		var rudder = Place<RudderControl>("Rudder");
+		Place<RudderController>("RudderController").rudderControl = rudder;
+		Input.SetAxis("JVertical", 0.8f);
+		Input.SetAxis("JHorizontal", -0.6f);
+		EngineLoop.RunFrames(2);
+		Assert.Equal(0.8f, left.Value, 3);
+		Assert.Equal(-0.6f, rudder.Value, 3);
+		Input.SetAxis("JVertical", 0);
+		Input.SetAxis("JHorizontal", 0);
+		EngineLoop.RunFrames(2);
+		Assert.Equal(0f, left.Value);
+		Assert.Equal(0f, right.Value);
+		Assert.Equal(0f, rudder.Value);
+	}
+
 	// Job 57.
 	[Fact]
 	public void ALazyControlFollowsItsTargetGraduallyAndADampedOneBlendsTowardsIt()
@@ -568,7 +592,7 @@ public class ShipTests : SceneTest
 		Input.PressKey(KeyCode.A);
 		EngineLoop.RunFrames(2);
 		Assert.False(autopilot.boolControl.Value);
-		ship.rudderControl.Value = 0;
+		Assert.Equal(0f, ship.rudderControl.Value);
 		EngineLoop.RunSeconds(1);
 		Assert.Equal(0f, ship.rudderControl.Value);
 	}
@@ -1140,6 +1164,30 @@ public class ShipTests : SceneTest
 	}
 
 	[Fact]
+	public void APlayerStandingTooLowIsLiftedToHisHeightAndWalksAtHisAcceleration()
+	{
+		Keys("EgoForward", KeyCode.W);
+		var floor = Place<BoxCollider>("Floor");
+		floor.size = new Vector3(20, 1, 40);
+		floor.transform.position = new Vector3(0, -0.5f, 0);
+		var player = Place("Player");
+		player.transform.position = new Vector3(0, 1.5f, 0);
+		player.SetActive(false);
+		var walker = player.AddComponent<RTFirstPersonContoller>();
+		walker.firstPersonLayer = 1;
+		walker.gravity = 10;
+		walker.playerAcceleration = new Vector3(4, 0, 4);
+		walker.maxVelocity = 2;
+		player.SetActive(true);
+		EngineLoop.RunSeconds(1);
+		Assert.Equal(1.8f, player.transform.position.y, 2);
+
+		Input.PressKey(KeyCode.W);
+		EngineLoop.RunSeconds(0.2f);
+		Assert.Equal(0.8f, walker.velocity.z, 2);
+	}
+
+	[Fact]
 	public void TheStandardFirstPersonInputWalksAndLongForwardPressesStopTheMotor()
 	{
 		Keys("EgoForward", KeyCode.W, "EgoRight", KeyCode.D);
@@ -1181,10 +1229,25 @@ public class ShipTests : SceneTest
 		mover.plane = plane.transform;
 		var turner = Place<PlaneTakeRotationBehaviour>("Turner");
 		turner.target = target.transform;
+		// Behaviours on a crane that drive other objects: a hook and an eye on the plane.
+		var hook = Place("Hook");
+		var eye = Place("Eye");
+		eye.transform.position = new Vector3(0, 2, 0);
+		var crane = Inactive<PlaneMoveBehaviour>("Crane");
+		crane.controlledObject = hook;
+		crane.target = target.transform;
+		crane.plane = plane.transform;
+		var looker = crane.gameObject.AddComponent<PlaneLookAtBehaviour>();
+		looker.controlledObject = eye;
+		looker.target = target.transform;
+		looker.plane = plane.transform;
+		crane.gameObject.SetActive(true);
 		EngineLoop.RunFrame();
 		Near(new Vector3(3, 2, 4), mover.transform.position);
 		Assert.Equal(45f, turner.transform.eulerAngles.y, 1);
 		Assert.Equal(0f, turner.transform.forward.y, 3);
+		Near(new Vector3(3, 2, 4), hook.transform.position);
+		Near(new Vector3(0.6f, 0, 0.8f), eye.transform.forward);
 	}
 
 	// Job 48.

@@ -66,11 +66,11 @@ namespace BehaviourMachine {
 			
 			if( Input.GetJoystickNames().Length > 0 ) {		
 				float joyH = Input.GetAxis("JHorizontal"); 
-				// Unlike the bow thruster, joystickMoved is never set here, so releasing the stick
-				// leaves the rudder at its last deflection.
+				// Releasing the stick after a move sets the rudder back to the middle once.
 				if( Mathf.Abs(joyH) > 0.1f ) {
 					fixedRudder = joyH;
 					rudderFixed = true;
+					joystickMoved = true;
 				}else if( joystickMoved == true ) {
 					joystickMoved = false;
 					fixedRudder = 0f;

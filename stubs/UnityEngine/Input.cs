@@ -243,6 +243,7 @@ namespace UnityEngine
 		static readonly Switches<int> s_MouseButtons = new Switches<int>();
 		static readonly Dictionary<string, float> s_AxesWanted = new Dictionary<string, float>();
 		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+		static readonly List<string> s_Joysticks = new List<string>();
 		static Vector3 s_MouseWanted;
 		static Vector3 s_Mouse;
 
@@ -316,10 +317,16 @@ namespace UnityEngine
 			get { return s_Keys.AnyDown || s_Buttons.AnyDown || s_MouseButtons.AnyDown; }
 		}
 
-		/// <summary>No joysticks are connected.</summary>
+		/// <summary>The joysticks connected by ConnectJoystick; none at first.</summary>
 		public static string[] GetJoystickNames()
 		{
-			return new string[0];
+			return s_Joysticks.ToArray();
+		}
+
+		/// <summary>Stand-in only: a joystick of that name is connected from now on.</summary>
+		public static void ConnectJoystick(string joystickName)
+		{
+			s_Joysticks.Add(joystickName);
 		}
 
 		/// <summary>Stand-in only: the key is held from the next frame on.</summary>
@@ -386,6 +393,7 @@ namespace UnityEngine
 			s_MouseButtons.Clear();
 			s_AxesWanted.Clear();
 			s_Axes.Clear();
+			s_Joysticks.Clear();
 			s_MouseWanted = Vector3.zero;
 			s_Mouse = Vector3.zero;
 			deviceOrientation = DeviceOrientation.Unknown;
