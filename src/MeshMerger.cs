@@ -79,6 +79,9 @@ public class MeshMerger : MonoBehaviour
             if (meshRenderer)
                 meshRenderer.enabled = false;
         }
+        // An object holds one renderer, so this object's own one gives way to the skinned one.
+        if (renderer)
+            DestroyImmediate(renderer);
         Mesh m = new Mesh();
         m.name = gameObject.name;
         m.vertices = finalVerts;

@@ -112,7 +112,7 @@ public class MeshWater : MonoBehaviour
 		// SetPixels on a square texture.
 		Color[] aEmpty = new Color[ m_iDimentions * m_iDimentions ];
 
-		int iEnd = m_v3Normals.Length - m_iDimentions - 1;
+		int iEnd = aEmpty.Length - 1;
 
 		int iStep = 0;
 
@@ -212,7 +212,7 @@ public class MeshWater : MonoBehaviour
 		{
 			byte[] yourBytes = m_NormalMap.EncodeToPNG();
 			
-			FileStream file = new FileStream( Application.dataPath + "SavedScreen.png", FileMode.Create );
+			FileStream file = new FileStream( Application.dataPath + "/SavedScreen.png", FileMode.Create );
 			BinaryWriter writer = new BinaryWriter( file );
 			
 			writer.Write( yourBytes );
@@ -226,9 +226,9 @@ public class MeshWater : MonoBehaviour
 		// The last cell is skipped because i + 1 would run past the array.
 		for( int i = 0; i < m_v2Acceleration.Length - 1; i++ )
 		{
-			// Leaves the x term at the start of each row unchanged rather than coupling it across
+			// Leaves the x term at the end of each row unchanged rather than coupling it across
 			// the row wrap.
-			if( i % m_iDimentions != 0 )
+			if( ( i + 1 ) % m_iDimentions != 0 )
 			{
 				m_v2Acceleration[ i ].x = ( m_fPreasure[ i ] - m_fPreasure[ i + 1 ] );
 			}

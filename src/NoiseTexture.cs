@@ -42,8 +42,10 @@ public class NoiseTexture : RTTexture {
 		
 		TextureFormat thisFormat = this.format;
 		
-		// A zero width or height means "keep the current size", but texture.width is read before
-		// the null check, and the constructor below still uses the raw fields.
+		// A zero width or height means "keep the current size"; with no texture yet there is no
+		// size to keep, so nothing is built.
+		if (!texture && (width == 0 || height == 0))
+			return false;
 		int thisWidth = width != 0? width: texture.width; 
 		int thisHeight = height != 0? height: texture.height; 
 		
@@ -74,7 +76,7 @@ public class NoiseTexture : RTTexture {
 			
 			if (texture)
 				DestroyImmediate(texture);
-			texture = new Texture2D(width, height, format, mipmaps);
+			texture = new Texture2D(thisWidth, thisHeight, format, mipmaps);
 			texture.filterMode = this.filterMode;
 			texture.anisoLevel = this.anisoLevel;
 			texture.wrapMode = this.wrapMode;

@@ -7,8 +7,14 @@ public class QualityManager : RTBase
     public void Refresh()
     {
         int level = QualitySettings.GetQualityLevel();
-        // For example, level 2 named "High" activates the child "2_High". The other presets are
-        // not deactivated here.
+        // For example, level 2 named "High" activates the child "2_High", after the other presets
+        // are deactivated.
+        for (int i = 0; i < QualitySettings.names.Length; i++)
+        {
+            Transform other = Radical.FindChildIncludingDeactivated(transform, i + "_" + QualitySettings.names[i]);
+            if (other && i != level)
+                other.gameObject.SetActiveRecursively(false);
+        }
         string name = level + "_" + QualitySettings.names[level];
         Transform t = Radical.FindChildIncludingDeactivated(transform, name);
         if (t)

@@ -20,7 +20,8 @@ public class RTRainCloudLayer : RTBase
 
     public void OnEnable()
     {
-        // Makes a new random texture on every enable; the previous texture is not freed here.
+        // Makes a new random texture on every enable and frees the previous one.
+        KillImmediate(ref noiseTexture);
         InitRain();
     }
 

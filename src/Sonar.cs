@@ -62,11 +62,11 @@ public class Sonar : RTComponent {
             graphicValueAsPerCent = graphicValueAsPerCent < minGraphicPerCent ? minGraphicPerCent : graphicValueAsPerCent;
             graphicValueAsPerCent = graphicValueAsPerCent > maxGraphicPerCent ? maxGraphicPerCent : graphicValueAsPerCent;
 
-            if (upperLimitwaterDepthLabel && lowerLimitwaterDepthLabel) {
+            if (waterDepthLabel && upperLimitwaterDepthLabel && lowerLimitwaterDepthLabel) {
                 
-                // With the defaults 0.1 and 1, a share of 0.8 gives about 0.89 of the gap between
+                // With the defaults 0.1 and 1, a share of 0.8 gives about 0.78 of the gap between
                 // the limit labels.
-                float deltaPercent =  graphicValueAsPerCent / (maxGraphicPerCent - minGraphicPerCent);
+                float deltaPercent =  (graphicValueAsPerCent - minGraphicPerCent) / (maxGraphicPerCent - minGraphicPerCent);
 
 
 

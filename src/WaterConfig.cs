@@ -412,9 +412,10 @@ public class WaterConfig : RTBase
 	}
 	void OnDestroy()
 	{
-		// Cleared without checking that Instance is this object, so destroying an older config
-		// also clears a newer one's reference.
-		Instance = null;
+		// Cleared only when Instance is this object, so destroying an older config keeps a newer
+		// one's reference.
+		if(Instance == this)
+			Instance = null;
 	}
 	public Vector4 test = new Vector4(0,0,0,0);
 	public Vector4 testProjGrid = new Vector4(0,0,0,0);

@@ -302,7 +302,7 @@ public class WaterHeightSensor
         
         Vector2 waveWeight = getWaveWeight(worldPos);
 
-        int detailOctaves = System.Math.Min(WaterConfig.Instance.detailNoiseOctaves,1);
+        int detailOctaves = WaterConfig.Instance.detailNoiseOctaves;
         
         height = 0;
         height += waveWeight.x * Perlin(noisePos, WaterConfig.Instance.noiseOctaves, WaterConfig.Instance.noiseFrequency, WaterConfig.Instance.noiseAmplitude, WaterConfig.Instance.noiseLacunarity, WaterConfig.Instance.noisePersistence);

@@ -51,10 +51,11 @@ public class WaterInfluence : RTBase
 
 	private void SetMaterialParams()
 	{
-		// Average velocity since the last update; a smoothness of 0 keeps only the newest value
-		// and 1 keeps the old one.
+		// Average velocity since the last update (unchanged when no time has passed); a smoothness
+		// of 0 keeps only the newest value and 1 keeps the old one.
+		float elapsed = Time.time - lastUpdateTime;
 		velocity = Vector3.Lerp(
-			(transform.position - lastFramePosition) / (Time.time - lastUpdateTime),
+			elapsed > 0f ? (transform.position - lastFramePosition) / elapsed : velocity,
 			velocity,
 			smoothness
 		);
@@ -88,14 +89,14 @@ public class WaterInfluence : RTBase
 			lastUpdateTime = Time.time;
 		}
 		// For the first initFrames frames after enabling, displacement is forced on every frame,
-		// not just at the velocity interval.
-		if (framesActive < initFrames && materials != null)
+		// and cleared in the frame after, not just at the velocity interval.
+		if (framesActive <= initFrames && materials != null)
 		{
 			foreach (Material mat in materials)
 			{
 				if (mat != null)
 				{
-					mat.SetFloat("InitDisplacement", 1f);
+					mat.SetFloat("InitDisplacement", framesActive < initFrames ? 1f : 0f);
 				}
 			}
 		}

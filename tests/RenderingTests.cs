@@ -305,6 +305,25 @@ public class RenderingTests : SceneTest
 	}
 
 	[Fact]
+	public void ABoatPlacedAtTimeZeroSendsItsVelocityToItsMaterial()
+	{
+		var boat = Place("Boat");
+		boat.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Wake"));
+		var body = boat.AddComponent<Rigidbody>();
+		body.useGravity = false;
+		body.velocity = new Vector3(2f, 0f, 1f);
+		boat.AddComponent<WaterInfluence>();
+		// The scene's first frame runs at time 0, as in the engine.
+		Time.timeScale = 0f;
+		EngineLoop.RunFrame();
+		Time.timeScale = 1f;
+		EngineLoop.RunSeconds(1.1f);
+
+		Vector3 velocity = boat.renderer.sharedMaterial.GetVector("Velocity");
+		Assert.True(Vector3.Distance(new Vector3(2f, 0f, 1f), velocity) < 0.01f, velocity.ToString());
+	}
+
+	[Fact]
 	public void TheInfluencePostPassTakesTheInfluenceZoneAndTheWaterSettingsEachFrame()
 	{
 		Place<Water>("Ocean");
@@ -352,6 +371,14 @@ public class RenderingTests : SceneTest
 		Assert.Equal(new Vector4(1f / 8, 1f / 4, 8f, 4f), material.GetVector("_Noise_texelSize"));
 		Assert.Equal(new Vector4(0f, -5f, 0f, 0f), material.GetVector("_Noise_worldPos"));
 		Assert.Equal(new Vector4(200f, 10f, 100f, 0f), material.GetVector("_Noise_worldSize"));
+
+		// A zero width keeps the current width; with no texture there is none to keep.
+		noise.width = 0;
+		noise.height = 2;
+		EngineLoop.RunFrame();
+		Assert.Equal(new Vector2(8f, 2f), new Vector2(noise.texture.width, noise.texture.height));
+		noise.enabled = false;
+		Assert.False(noise.recreateTexture());
 	}
 
 	[Fact]
@@ -421,6 +448,28 @@ public class RenderingTests : SceneTest
 		EngineLoop.RunFrame();
 		Assert.True(mesh.vertices[4 * 16 + 4].y > 1f);
 		Assert.True(ball == null);
+	}
+
+	[Fact]
+	public void ARippleAtTheStartOfARowSpreadsAlongItsOwnRow()
+	{
+		Place<Terrain>("Terrain");
+		var pool = Place("Pool");
+		pool.SetActive(false);
+		pool.AddComponent<BoxCollider>();
+		var grid = pool.AddComponent<DynamicGrid>();
+		grid.sizeX = 15;
+		grid.sizeY = 15;
+		pool.AddComponent<MeshRenderer>();
+		var water = pool.AddComponent<MeshWater>();
+		pool.SetActive(true);
+		EngineLoop.RunFrame();
+		water.SetPreassure(new Vector2(0, 8), 1f, 1f);
+		EngineLoop.RunFrame();
+
+		var mesh = pool.GetComponent<MeshFilter>().sharedMesh;
+		Assert.True(mesh.vertices[8 * 16 + 1].y > 0f);
+		Assert.Equal(0f, mesh.vertices[7 * 16 + 15].y);
 	}
 
 	[Fact]
@@ -635,6 +684,28 @@ public class RenderingTests : SceneTest
 		Assert.Equal(new[] { "Hull", "Mast" }, Array.ConvertAll(skinned.bones, b => b.name));
 		Assert.Equal("Hull", skinned.sharedMaterial.shader.name);
 		Assert.False(ship.transform.GetChild(0).renderer.enabled || ship.transform.GetChild(1).renderer.enabled);
+	}
+
+	[Fact]
+	public void TheMeshMergerTakesTheMeshOfItsOwnObjectToo()
+	{
+		var ship = Place("Ship");
+		ship.SetActive(false);
+		var mesh = new Mesh();
+		mesh.vertices = new[] { Vector3.zero, Vector3.up, Vector3.right };
+		mesh.normals = new[] { -Vector3.forward, -Vector3.forward, -Vector3.forward };
+		mesh.uv = new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 0f) };
+		mesh.triangles = new[] { 0, 1, 2 };
+		ship.AddComponent<MeshFilter>().sharedMesh = mesh;
+		ship.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Hull"));
+		ship.AddComponent<MeshMerger>().meshFilters = new MeshFilter[0];
+		ship.SetActive(true);
+		EngineLoop.RunFrame();
+
+		var skinned = ship.renderer as SkinnedMeshRenderer;
+		Assert.NotNull(skinned);
+		Assert.Equal(new[] { 0, 1, 2 }, skinned.sharedMesh.triangles);
+		Assert.Equal("Hull", skinned.sharedMaterial.shader.name);
 	}
 
 	// Job 75

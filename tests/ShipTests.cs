@@ -456,6 +456,25 @@ public class ShipTests : SceneTest
 	}
 
 	[Fact]
+	public void TheSonarWithoutADepthLabelStillSetsItsGroundBar()
+	{
+		var depth = Place<WaterDepthControl>("Depth");
+		depth.Value = 6;
+		var sonarObject = Place("Sonar");
+		sonarObject.SetActive(false);
+		sonarObject.AddComponent<KGFUILocalize>().key = "DecimalSeparator";
+		var sonar = sonarObject.AddComponent<Sonar>();
+		sonar.upperLimitwaterDepthLabel = Place<UILabel>("Upper", sonarObject);
+		sonar.lowerLimitwaterDepthLabel = Place<UILabel>("Lower", sonarObject);
+		sonar.ground = Place<UIWidget>("Ground", sonarObject);
+		sonar.waterDepth = depth;
+		sonarObject.SetActive(true);
+		EngineLoop.RunFrame();
+
+		Assert.Equal(0.8f, sonar.ground.transform.localScale.y, 3);
+	}
+
+	[Fact]
 	public void TheInfoBoxAndMapperWriteTheirLabelsAndCapTheDepth()
 	{
 		var ship = Place<Rigidbody>("Ship");
@@ -1408,6 +1427,8 @@ public class ShipTests : SceneTest
 		float atKeel = sensor.getHeight(keel.transform.position);
 		Assert.Equal(-1 - atKeel, draught.Value, 4);
 		Assert.Equal(atKeel, sensor.getHeight(Vector3.zero));
+		WaterConfig.Instance.detailNoiseOctaves = 3;
+		Assert.NotEqual(atKeel, new WaterHeightSensor().getHeight(keel.transform.position));
 	}
 
 	[Fact]

@@ -193,6 +193,12 @@ namespace UnityEngine
 				Debug.LogError("AddComponent: cannot add a component of type " + componentType + " to '" + name + "'.");
 				return null;
 			}
+			// As in the engine, an object holds at most one renderer.
+			if (typeof(Renderer).IsAssignableFrom(componentType) && GetComponent(typeof(Renderer)) != null)
+			{
+				Debug.LogError("AddComponent: cannot add " + componentType.Name + " to '" + name + "' because it conflicts with its existing renderer.");
+				return null;
+			}
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				var required = require.m_Type0;
