@@ -100,7 +100,7 @@ public class DisabledObjectsPreserver : RTComponent {
 
     /// <summary>
     /// For "/A/B" it finds child A, then recurses on "/B\n" from there. With no transform, the
-    /// first name is searched at scene root. A missing name gives null.
+    /// first name is searched at scene root. A missing name at any step gives null.
     /// </summary>
     static public object GetObjectFromPath(string path, Transform transform) {
         if (!path.EndsWith("\n")) {
@@ -116,7 +116,7 @@ public class DisabledObjectsPreserver : RTComponent {
             var next = transform ? transform.FindChild(objName) : GetTransformSafe(GameObject.Find("/" + objName));
             // The delimiter is put back so the next level sees its leading "/" or the final
             // newline.
-            return GetObjectFromPath(delimiter + path, next);
+            return next ? GetObjectFromPath(delimiter + path, next) : null;
         }
         return null;
     }

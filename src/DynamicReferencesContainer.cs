@@ -122,8 +122,8 @@ public class DynamicReferencesContainer : RTComponent {
 			string go = DynamicReferencesContainer.parse(ref path, new char[]{'/', ':', '.', '\n'}, out c);
 			UnityEngine.Transform myTransform = transform ? transform.FindChild(go) : GetTransformSafe(UnityEngine.GameObject.Find("/" + go));
 			// The consumed delimiter is put back so the next call sees its segment prefix:
-			// "/A/B:S\n" recurses as "/B:S\n" under A.
-			return GetObjectFromPath(c + path, myTransform);
+			// "/A/B:S\n" recurses as "/B:S\n" under A. A missing name gives null.
+			return myTransform ? GetObjectFromPath(c + path, myTransform) : null;
 		} else if (path.StartsWith(":")) {
 			DynamicReferencesContainer.parse(ref path, ":");
 			char c;
@@ -135,10 +135,10 @@ public class DynamicReferencesContainer : RTComponent {
 				Component[] comps = transform ? transform.GetComponents<Component>() : new Component[0];
 				// "#n" counts matches from 1 in GetComponents order, so "#2" is the second
 				// component of that type, the same numbering the scan writes. A non-numeric n
-				// throws.
+				// throws; null entries of missing scripts are skipped, as the scan skips them.
 				int i = int.Parse(goo);
 				for (int j = 0; j < comps.Length; j++) {
-					if (comps[j].GetType().Name.Equals(go)) {
+					if (comps[j] && comps[j].GetType().Name.Equals(go)) {
 						if (--i == 0) {
 							comp = comps[j];
 						}
@@ -186,10 +186,20 @@ public class DynamicReferencesContainer : RTComponent {
 			}
 			DynamicReferencesContainer cont = comp as DynamicReferencesContainer;
 			if (cont && cont.useAsRoot()) {
-				return "[" + cont.getName() + "]";
+				return "[" + cont.getName() + "]:" + comp.GetType().Name;
 			}
-			// No "#n" is added here, so the path resolves to the first component of that type.
-			return GetObjectPath(comp.gameObject) + ":" + comp.GetType().Name;
+			// A later component of the same type gets "#n", counted from 1 as GetObjectFromPath
+			// counts, so the path resolves to this component and not the first of its type.
+			int n = 0;
+			foreach (Component c in comp.GetComponents<Component>()) {
+				if (c && c.GetType() == comp.GetType()) {
+					n++;
+				}
+				if (c == comp) {
+					break;
+				}
+			}
+			return GetObjectPath(comp.gameObject) + ":" + comp.GetType().Name + (n > 1 ? "#" + n : string.Empty);
 		}
 		return string.Empty;
 	}

@@ -26,6 +26,7 @@ public class RTCoolEditor : RTBase
     /// </summary>
     public Dictionary<string, FieldConfig> config = new Dictionary<string, FieldConfig>();
 
+    [System.SerializableAttribute]
     public class FieldConfig
     {
         public bool visible;
@@ -171,8 +172,8 @@ public class RTCoolEditor : RTBase
             // looked up among the direct children only.
             Transform nextTransform = transform ? transform.FindChild(nextName) : GetTransformSafe(GameObject.Find("/" + nextName));
             // The consumed delimiter is put back so the next call sees the following '/' or ':'
-            // step. A bare "\n" ends at that object.
-            return GetObjectFromPath(nextDelimiter + path, nextTransform);
+            // step. A bare "\n" ends at that object; a missing name gives null.
+            return nextTransform ? GetObjectFromPath(nextDelimiter + path, nextTransform) : null;
         }
 
         if (path.StartsWith(":"))
@@ -245,10 +246,22 @@ public class RTCoolEditor : RTBase
             if (!component)
                 return string.Empty;
 
-            if (component.gameObject == this.gameObject)
-                return string.Empty;
+            // A later component of the same type gets "#n", counted from 1 as GetObjectFromPath
+            // counts, so the path resolves to this component and not the first of its type.
+            int n = 0;
+            foreach (Component c in component.GetComponents<Component>())
+            {
+                if (c && c.GetType() == component.GetType())
+                    n++;
+                if (c == component)
+                    break;
+            }
+            string type = component.GetType().Name + (n > 1 ? "#" + n : string.Empty);
 
-            return GetObjectPath(component.gameObject) + ":" + component.GetType().Name;
+            if (component.gameObject == this.gameObject)
+                return ":" + type;
+
+            return GetObjectPath(component.gameObject) + ":" + type;
         }
 
         return string.Empty;

@@ -127,7 +127,7 @@ public class RaycastThread : RTBase
 	/// </summary>
 	public void updateCpuThreadParams(RaycastingThread calculator)
 	{
-		if (calculator.working)
+		if (calculator.working || calculator.hasWork)
 		{
 			Debug.LogWarning("RaycastingThread still working! "+Time.frameCount);
 			return;
@@ -157,7 +157,7 @@ public class RaycastThread : RTBase
 		for (int i = 0; i < raycasts.Count; i++)
 		{
 			calculator.inOrigin[i] = collider.transform.InverseTransformPoint(raycasts[i].ray.origin);
-			calculator.inDir[i] = collider.transform.InverseTransformDirection(raycasts[i].ray.direction);
+			calculator.inDir[i] = collider.transform.InverseTransformPoint(raycasts[i].ray.origin + raycasts[i].ray.direction) - calculator.inOrigin[i];
 		}
 		calculator.rayCount = raycasts.Count;
 		// The lists are swapped, so the Raycast objects a caller passed in are filled next frame.
@@ -184,6 +184,9 @@ public class RaycastThread : RTBase
 			return;
 		calculator.inDir = null;
 		calculator.inOrigin = null;
+		// The batch in flight goes back to the queue, so the next thread answers it.
+		raycasts.InsertRange(0, renderedRaycasts);
+		renderedRaycasts.Clear();
 		Debug.Log("Stop RaycastingThread");
 		calculator.running = false;
 		thread.Abort();

@@ -227,4 +227,18 @@ public class CommandTests : SceneTest
 		Assert.True(open.activeSelf);
 		Assert.False(closed.activeSelf);
 	}
+
+	[Fact]
+	public void AStateWhoseParentIsGoneTouchesNoOtherObject()
+	{
+		var root = Place("Menu");
+		var tips = Place("Tips", root);
+		Place("Hint", tips).active = false;
+		var preserver = root.AddComponent<DisabledObjectsPreserver>();
+		preserver.preservedCurrentObjectState();
+		UnityEngine.Object.DestroyImmediate(tips);
+		var hint = Place("Hint");
+		preserver.Restore();
+		Assert.True(hint.activeSelf);
+	}
 }

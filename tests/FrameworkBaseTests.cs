@@ -176,6 +176,26 @@ public class FrameworkBaseTests : SceneTest
 		Assert.Equal("[Harbour]/Pier:Recorder", DynamicReferencesContainer.GetObjectPath(pier));
 		Assert.Same(pier, DynamicReferencesContainer.GetObjectFromPath("[Harbour]/Pier:Recorder"));
 		Assert.Null(DynamicReferencesContainer.GetObjectFromPath("/Level/Boat:Rigidbody"));
+		Assert.Null(DynamicReferencesContainer.GetObjectFromPath("/Boat/Level"));
+	}
+
+	[Fact]
+	public void ReferencesToASecondComponentAndToAnotherContainerAreRelinked()
+	{
+		var harbour = Place<DynamicReferencesContainer>("Harbour");
+		var fleet = Place<DynamicReferencesContainer>("Fleet");
+		var ship = Place("Ship");
+		ship.AddComponent<Light>();
+		var lantern = ship.AddComponent<Light>();
+		var lamp = Place<graph.ActivateComponentCommand>("Lamp", harbour.gameObject);
+		lamp.comp = lantern;
+		var gate = Place<graph.ActivateComponentCommand>("Gate", harbour.gameObject);
+		gate.comp = fleet;
+		harbour.updateContainedReferences();
+		lamp.comp = gate.comp = null;
+		harbour.updateReferences();
+		Assert.Same(lantern, lamp.comp);
+		Assert.Same(fleet, gate.comp);
 	}
 
 	// Job 15.
@@ -196,6 +216,22 @@ public class FrameworkBaseTests : SceneTest
 		editor.setFieldValue("/Scores:FloatListGameFlag.floatList#1", 5f);
 		Assert.Equal(new List<float> { 1, 5 }, scores.floatList);
 		Assert.Equal(5f, editor.getFieldValue("/Scores:FloatListGameFlag.floatList#1"));
+
+		// A path through a missing child reaches nothing, not a root object of the same name.
+		var stray = Place<WaterConfig>("Ocean");
+		editor.setFieldValue("/Gone/Ocean:WaterConfig.amplitude", 3f);
+		Assert.Equal(10f, stray.amplitude);
+
+		// The path of a component, also on the editor's own object or second of its type, leads back to it.
+		var own = editor.gameObject.AddComponent<Light>();
+		Assert.Same(own, RTCoolEditor.GetObjectFromPath(editor.GetObjectPath(own), editor.transform));
+		scores.gameObject.AddComponent<Light>();
+		var second = scores.gameObject.AddComponent<Light>();
+		Assert.Same(second, RTCoolEditor.GetObjectFromPath(editor.GetObjectPath(second), editor.transform));
+
+		// A copy made from the saved fields keeps the configuration.
+		var copy = ((GameObject)UnityEngine.Object.Instantiate(editor.gameObject)).GetComponent<RTCoolEditor>();
+		Assert.Equal(editor.configOrder.Count, copy.config.Count);
 	}
 
 	[Theory]

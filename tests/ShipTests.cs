@@ -1337,6 +1337,20 @@ public class ShipTests : SceneTest
 		Assert.Equal(new Vector3(7, 1, 2), over.hitPoint);
 		Assert.Equal(4f, over.hitDistance, 4);
 		Assert.False(beside.hit);
+
+		// Switched off and on, with the floor scaled about its corner: the new thread answers, and
+		// the floor is still 4 below.
+		rays.enabled = false;
+		rays.enabled = true;
+		floor.transform.localScale = new Vector3(2, 2, 2);
+		for (int frame = 0; frame < 3; frame++)
+		{
+			EngineLoop.RunFrame();
+			rays.raycast(ref over);
+			System.Threading.Thread.Sleep(50);
+		}
+		Assert.Equal(new Vector3(7, 1, 2), over.hitPoint);
+		Assert.Equal(4f, over.hitDistance, 4);
 	}
 
 	// Job 53.
