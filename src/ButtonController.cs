@@ -28,8 +28,8 @@ public class ButtonController : RTTrigger {
       return;
     }
 
-    // An outside change to the control is replayed as a press carrying its new value.
-    base.SendMessage("OnPress", this.control.Value, SendMessageOptions.DontRequireReceiver);
+    // An outside change to the control is replayed as the press that gives its new value.
+    base.SendMessage("OnPress", this.control.Value ^ this.invert, SendMessageOptions.DontRequireReceiver);
   }
 
   private void OnPress(bool isPressed) {

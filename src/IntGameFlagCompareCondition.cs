@@ -21,6 +21,7 @@ public class IntGameFlagCompareCondition : Condition
 	public override void ReplaceReferences (ReferenceRepository refRep)
 	{
 		refRep.ReplaceReference(ref intGameFlag);
+		refRep.ReplaceReference(ref compareToIntGameFlag);
 	}
 
 
@@ -56,8 +57,8 @@ public class IntGameFlagCompareCondition : Condition
 
 
     		DependsOn(compareToIntGameFlag);
-        // Precondition: both intGameFlag and compareToIntGameFlag are assigned. Only intGameFlag
-        // is remapped in ReplaceReferences.
+        // Precondition: both intGameFlag and compareToIntGameFlag are assigned. Both are remapped
+        // in ReplaceReferences.
         int checkValue = compareToIntGameFlag.value;
         if(compareSingleDigit>0){
             checkValue = nthdigit(checkValue, compareSingleDigit);

@@ -197,7 +197,7 @@ public class RTComponent : RTBase
 			gameObjectComponents[obj] = comps;
 		}
 		if (comps.Length == 0)
-			this.DependsOn(trans.parent);
+			addDependencies(trans.parent);
 		for (int i = 0; i < comps.Length; i++)
 		{
 			dependencies.Add(comps[i]);

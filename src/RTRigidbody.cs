@@ -75,7 +75,8 @@ public class RTRigidbody : MonoBehaviour
         // also update center of mass immediately in editor mode for debugging
         rigidbody.centerOfMass = centerOfMass;
 
-        originalInertiaTensor = this.rigidbody.inertiaTensor;        
+        if (originalInertiaTensor == Vector3.zero)
+            originalInertiaTensor = this.rigidbody.inertiaTensor;
     }
 
     void Update()

@@ -20,7 +20,7 @@ public class RTTrigger : RTComponent
 
     public float triggerInterval;
     [System.NonSerialized]
-    private float lastTriggerTime;
+    private float lastTriggerTime = float.NegativeInfinity;
 
     List<RTEvent> events = new List<RTEvent>();
 

@@ -49,7 +49,9 @@ sealed class StateManager : RTComponent
     
     public void EnterState<T>() where T : State
     {
-        State state = (State)gameObject.GetComponentInChildren<T>();
+        // States that Init or an earlier switch deactivated are found too.
+        T[] states = gameObject.GetComponentsInChildren<T>(true);
+        State state = states.Length > 0 ? states[0] : null;
         EnterState(state);
     }
 

@@ -43,6 +43,16 @@ public class CommandTests : SceneTest
 		Assert.Equal(45, score.value);
 		Assert.Equal(45, PlayerPrefs.GetInt("_Int_Score"));
 		Assert.False(run.IsExecuting());
+
+		// A trigger with an interval runs at the scene's start, then waits out the interval.
+		var count = Place<IntGameFlag>("Count");
+		var timed = Place("Timed");
+		SetInt(timed, "1", count, SetIntGameFlagCommand.SetMode.PlusOne);
+		var throttled = timed.AddComponent<RTTrigger>();
+		throttled.triggerInterval = 2;
+		throttled.Execute();
+		throttled.Execute();
+		Assert.Equal(1, count.value);
 	}
 
 	[Fact]
@@ -104,6 +114,12 @@ public class CommandTests : SceneTest
 		compare.compareToIntGameFlag = b;
 		compare.compareMode = IntGameFlagCompareCondition.CompareMode.Less;
 		Assert.True(compare.CheckFulfilled());
+		var copy = Place<IntGameFlag>("C");
+		copy.value = 1000;
+		var repository = new ReferenceRepository();
+		repository.replacements[b] = copy;
+		compare.ReplaceReferences(repository);
+		Assert.False(compare.CheckFulfilled());
 		var flag = Place<BoolGameFlag>("Done");
 		var isDone = Place<BoolGameFlagCondition>("IsDone");
 		isDone.boolGameFlag = flag;

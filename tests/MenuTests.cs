@@ -462,6 +462,20 @@ public class MenuTests : SceneTest
 		sailsUp.Value = true;
 		Assert.True(Screen.lockCursor);
 
+		// Inverted, an outside change stays and runs the commands when it sets the control.
+		Screen.lockCursor = false;
+		var anchorDown = Place<BoolControl>("AnchorDown");
+		var anchor = Place("AnchorButton");
+		anchor.active = false;
+		Place<LockCursorCommand>("0_Lock", anchor).enable = true;
+		var inverted = anchor.AddComponent<ButtonController>();
+		inverted.control = anchorDown;
+		inverted.invert = true;
+		anchor.active = true;
+		anchorDown.Value = true;
+		Assert.True(anchorDown.Value);
+		Assert.True(Screen.lockCursor);
+
 		// An NGUI event sent by command reaches a button's commands.
 		var map = Place("MapButton");
 		Place<LockCursorCommand>("0_Unlock", map);
@@ -597,6 +611,30 @@ public class MenuTests : SceneTest
 		Assert.InRange(closed.Count, 3, 5);
 		Assert.All(closed.Take(closed.Count - 1), r => Assert.InRange(r, 5, 10));
 		Assert.All(runs.Where((r, i) => i % 2 == 1).Take(closed.Count - 1), r => Assert.InRange(r, 50, 100));
+	}
+
+	class AtHarbour : State { }
+	class AtSea : State { }
+
+	[Fact]
+	public void ACharacterChangesToAStateThatIsSwitchedOff()
+	{
+		// StateManager is internal to the game's scripts, so the test reaches it by reflection.
+		var type = typeof(State).Assembly.GetType("StateManager");
+		var states = Place("States");
+		states.active = false;
+		var harbour = Place<AtHarbour>("Harbour", states);
+		var sea = Place<AtSea>("Sea", states);
+		var manager = states.AddComponent(type);
+		type.GetField("startState").SetValue(manager, harbour);
+		states.active = true;
+		EngineLoop.RunFrame();
+		Assert.False(sea.gameObject.active);
+
+		type.GetMethods().First(m => m.Name == "ChangeState" && m.IsGenericMethod).MakeGenericMethod(typeof(AtSea)).Invoke(manager, null);
+		Assert.True(sea.gameObject.active);
+		Assert.False(harbour.gameObject.active);
+		Assert.Same(sea, type.GetProperty("CurrentState").GetValue(manager, null));
 	}
 
 	[Fact]
