@@ -60,8 +60,9 @@ public class CommandsExecutor : RTComponent
 		base.Act();
 		if (!executing) return;
 		// Several commands that finish at once are all advanced within one frame; the loop stops
-		// at the first unfinished command, at the end of the list, or when a command stopped it.
-		while (executing && (currentCommandIdx == -1 || executedCommands[currentCommandIdx].getRef<Command>().CheckFinished()))
+		// at the first unfinished command, at the end of the list, or when a command stopped it. A
+		// command that is missing or destroyed counts as finished.
+		while (executing && (currentCommandIdx == -1 || !Ref.get(executedCommands[currentCommandIdx]) || Ref.get(executedCommands[currentCommandIdx]).CheckFinished()))
 		{
 			if (currentCommandShouldBeDisabledAfterExecution)
 			{
@@ -75,7 +76,7 @@ public class CommandsExecutor : RTComponent
 				Stop();
 				return;
 			}
-			var currentCommand = executedCommands[currentCommandIdx].getRef<Command>();
+			var currentCommand = Ref.get(executedCommands[currentCommandIdx]);
 			if (currentCommand)
 			{
 				// A command on an inactive object is switched on just for its run and switched off

@@ -40,15 +40,15 @@ public class EnableGameObjectCommand : Command
 		
 		if (enable)
 		{	
-			// Clear the disable flags first so RTComponents do not switch themselves off again
-			// after activation.
+			// Clear the disable flags first, on inactive children too, so RTComponents do not
+			// switch themselves off again after activation.
 			foreach(RTComponent rt in obj.GetComponents<RTComponent>())
 			{
 				rt.shouldDisable = false;
 				rt.shouldDisableRecursive = false;
 			}
 			
-			RTComponent[] components2 = obj.GetComponentsInChildren<RTComponent>();
+			RTComponent[] components2 = obj.GetComponentsInChildren<RTComponent>(true);
 			foreach(RTComponent rt in components2)
 			{
 				rt.shouldDisable = false;

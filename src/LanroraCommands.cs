@@ -76,12 +76,13 @@ public class AdjustParticleEmissionRateCommand : Command
 		{
 			var p = particle.get();
 			// The last frame snaps to the exact target, which removes rounding drift from summing
-			// deltaTime steps.
+			// deltaTime steps, and finishes the command.
 			if(time >= timeValue)
 			{
 				time = 0;
 				started = false;
 				p.emissionRate = emissionRate;
+				Finish(true);
 			}
 			else
 			{
@@ -310,7 +311,7 @@ public class ChangeColorCommand : Command
 			started = false;
 			if(changeChildren)
 			{
-				if(childImage.Length != 0)
+				if(childImage.Length == 0)
 				{
 					childImage = gameObj.transform.GetComponentsInChildren<UIWidget>();
 				}
@@ -680,18 +681,18 @@ public class SetTextCommand : Command
 			{
 				t = getTextFromTextObject.get().text;
 			}
-			// Only the last occurrence of each placeholder is replaced, and Int2 is assumed to
-			// come after Int1, since mid is taken from between the two indices.
+			// Only the last occurrence of each placeholder is replaced; Int2 may come before or
+			// after Int1, as a translation may reorder them.
 			if(t.Contains("Int1") && intGameFlag1.get() != null)
 			{
 				var l = t.LastIndexOf ("Int1");
 				var first = t.Substring (0, l);
 				if(t.Contains("Int2") && intGameFlag2.get() != null)
 				{
+					var end = t.Substring (l + 4);
+					t = first + intGameFlag1.get().value + end;
 					var l2 = t.LastIndexOf ("Int2");
-					var mid = t.Substring (l + 4, l2 - l - 4);
-					var end = t.Substring (l2 + 4);
-					t = first + intGameFlag1.get().value + mid + intGameFlag2.get().value + end;
+					t = t.Substring (0, l2) + intGameFlag2.get().value + t.Substring (l2 + 4);
 				}
 				else
 				{
@@ -705,10 +706,10 @@ public class SetTextCommand : Command
 				var first = t.Substring (0, l);
 				if(t.Contains("Float2") && floatGameFlag2.get() != null)
 				{
+					var end = t.Substring (l + 6);
+					t = first + floatGameFlag1.get().value.ToString () + end;
 					var l2 = t.LastIndexOf ("Float2");
-					var mid = t.Substring (l + 6, l2 - l - 6);
-					var end = t.Substring (l2 + 6);
-					t = first + floatGameFlag1.get().value.ToString () + mid + floatGameFlag2.get().value.ToString() + end;
+					t = t.Substring (0, l2) + floatGameFlag2.get().value.ToString() + t.Substring (l2 + 6);
 				}
 				else
 				{

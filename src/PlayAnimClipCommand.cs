@@ -95,7 +95,7 @@ public class PlayAnimClipCommand : Command {
 				anim[anim.clip.name].time = 0f;
 				anim[anim.clip.name].enabled = true;
 				anim.Sample();
-				anim[anim.clip.name].enabled = true;
+				anim[anim.clip.name].enabled = false;
 				hasStarted = false;
 				Finish(true);
 			} else {

@@ -42,10 +42,6 @@ public class PlayAnimCommand : Command {
 				anim.Reset(false);
 			}
 			anim.Play();
-			// A Once animation is not waited for; the command finishes as soon as play starts.
-			if(anim.mode == RTUISpriteAnimation.Mode.Once){
-				Finish(true);
-			}
 		} else {
 			logWarning("No spriteAnimation connected to: "+gameObject.name);
 			Finish(false);

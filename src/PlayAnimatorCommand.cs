@@ -31,12 +31,15 @@ public class PlayAnimatorCommand : Command
 			case PlayMode.Stop:
 			AnimatorTimeline.Stop();
 			hasStarted = false;
+			Finish(true);
 			break;
 			case PlayMode.Pause:
 			AnimatorTimeline.Pause();
+			Finish(true);
 			break;
 			case PlayMode.Resume:
 			AnimatorTimeline.Resume();
+			hasStarted = true;
 			break;
 			case PlayMode.Loop:
 			AnimatorTimeline.Play(takeName, true);

@@ -33,12 +33,15 @@ public class PlayuSequencer : Command
 			case PlayMode.Stop:
 			sequence.Stop();
 			hasStarted = false;
+			Finish(true);
 			break;
 			case PlayMode.Pause:
 			sequence.Pause();
+			Finish(true);
 			break;
 			case PlayMode.Resume:
 			sequence.Play();
+			hasStarted = true;
 			break;
 			default:
 			Finish(true);

@@ -230,14 +230,15 @@ public class PrefabTween : Command
     {
         // The elapsed fraction is clamped at 1, and a zero duration finishes at once. It is then
         // mapped into from..to, so with from 0, to 1, duration 2 and 1 s elapsed, part is 0.5.
-        // With from 1, to 0 the same moment gives 0.5 too, but the run starts at 1.
+        // With from 1, to 0 the same moment gives 0.5 too, but the run starts at 1. A reverse run
+        // is mapped the other way round: it starts at to and ends at from.
         part = duration != 0 ? (Time.time - startTime) / duration : 1;
         if (part >= 1)
         {
             part = 1;
             tweening = false;
         }
-        part = Mathf.Lerp(from, to, part);
+        part = Mathf.Lerp(from, to, reverse ? 1 - part : part);
         setToPart(part);
         if (!tweening)
         {

@@ -56,6 +56,26 @@ public class CommandTests : SceneTest
 	}
 
 	[Fact]
+	public void CommandsDestroyedBeforeOrDuringARunAreSkipped()
+	{
+		var count = Place<IntGameFlag>("Count");
+		var trigger = Place("Trigger");
+		Step<graph.WaitFrameCommand>(trigger, "1").waitFrame = 2;
+		var gone = SetInt(trigger, "2", count, SetIntGameFlagCommand.SetMode.AddValue, 1);
+		var later = SetInt(trigger, "3", count, SetIntGameFlagCommand.SetMode.AddValue, 10);
+		SetInt(trigger, "4", count, SetIntGameFlagCommand.SetMode.AddValue, 100);
+		var run = trigger.AddComponent<RTTrigger>();
+		Object.Destroy(gone.gameObject);
+		EngineLoop.RunFrame();
+
+		run.Execute();
+		Object.Destroy(later.gameObject);
+		EngineLoop.RunFrames(4);
+		Assert.Equal(100, count.value);
+		Assert.False(run.IsExecuting());
+	}
+
+	[Fact]
 	public void AResetOfAllButChosenFlagsKeepsThemAndClearsTheRest()
 	{
 		var spot = Place<Vector2GameFlag>("Spot");

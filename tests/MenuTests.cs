@@ -416,6 +416,21 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
+	public void ACancelledFadeOfAReferencedPanelSetsItsWidgetsToTheTargetColour()
+	{
+		var panel = Place("Panel");
+		var icon = Place<UISprite>("Icon", panel);
+		var shownPanel = Place("ShownPanel");
+		shownPanel.AddComponent<FixedGameObjectRef>().obj = panel;
+		var hide = Place("Hide");
+		var fade = Place<ChangeColorCommand>("0_Fade", hide, c => { c.gameObj = shownPanel; c.changeChildren = true; c.sourceColor = Color.white; c.targetColor = Color.black; c.timeToChange = 2; });
+		Run(hide);
+		EngineLoop.RunSeconds(0.5f);
+		fade.DoCancel();
+		Assert.Equal(Color.black, icon.color);
+	}
+
+	[Fact]
 	public void TheUICameraCanBeSwitchedOffAndTellsWhatIsUnderThePointer()
 	{
 		UICamera uiCamera;
@@ -778,6 +793,20 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
+	public void ALabelFillsTwoFlagsInTheOrderOfItsText()
+	{
+		var aboard = Place<IntGameFlag>("Aboard");
+		aboard.value = 3;
+		var crates = Place<IntGameFlag>("Crates");
+		crates.value = 5;
+		var label = Place<UILabel>("CratesLabel");
+		var show = Place("Show");
+		Place<SetTextCommand>("0_Text", show, c => { c.text = "Of Int2 crates, Int1 are aboard"; c.textObject = label; c.intGameFlag1 = aboard; c.intGameFlag2 = crates; });
+		Run(show);
+		Assert.Equal("Of 5 crates, 3 are aboard", label.text);
+	}
+
+	[Fact]
 	public void AHotspotFiresOnlyWhenPressAndReleaseHitIt()
 	{
 		var keys = Place<KeyManager>("Keys");
@@ -845,13 +874,14 @@ public class MenuTests : SceneTest
 		Place<PlayAnimCommand>("0_Play", wave, c => { c.spriteAnimation = flag; c.resetFramesOnStart = true; });
 		Place<LockCursorCommand>("1_Lock", wave).enable = true;
 		Run(wave);
-		Assert.True(Screen.lockCursor);
+		Assert.False(Screen.lockCursor);
 		Assert.Equal("Flag1", sprite.spriteName);
 		EngineLoop.RunSeconds(0.1f);
 		Assert.Equal("Flag2", sprite.spriteName);
 		EngineLoop.RunSeconds(0.5f);
 		Assert.Equal("Flag3", sprite.spriteName);
 		Assert.True(flag.CheckFinished());
+		Assert.True(Screen.lockCursor);
 
 		var back = Place("Back");
 		Place<SwitchReverseCommand>("0_Reverse", back).spriteAnimation = flag;
@@ -909,6 +939,21 @@ public class MenuTests : SceneTest
 		Assert.False(Screen.lockCursor);
 		EngineLoop.RunSeconds(0.2f);
 		Assert.True(Screen.lockCursor);
+	}
+
+	[Fact]
+	public void ACustomResetHoldsTheClipOnItsFirstFrame()
+	{
+		var anim = Place<Animation>("Door");
+		anim.clip = new AnimationClip { name = "Open", length = 1f };
+		anim.Play();
+		EngineLoop.RunSeconds(0.3f);
+		var reset = Place("Reset");
+		Place<PlayAnimClipCommand>("0_Reset", reset, c => { c.anim = anim; c.animationName = ""; c.playMode = PlayAnimClipCommand.PlayMode.CustomReset; });
+		Run(reset);
+		EngineLoop.RunSeconds(0.3f);
+		Assert.False(anim.isPlaying);
+		Assert.Equal(0f, anim["Open"].time);
 	}
 
 	[Fact]

@@ -101,6 +101,42 @@ public class RenderingTests : SceneTest
 	}
 
 	[Fact]
+	public void WaitingCutsceneCommandsFinishAtOnceOnPauseOrStopAndAtTheEndOnResume()
+	{
+		AnimatorTimeline.SetTakeLength("Intro", 1f);
+		var play = Place<PlayAnimatorCommand>("1 Play");
+		play.takeName = "Intro";
+		var pause = Place<PlayAnimatorCommand>("2 Pause");
+		pause.playMode = PlayAnimatorCommand.PlayMode.Pause;
+		var resume = Place<PlayAnimatorCommand>("3 Resume");
+		resume.playMode = PlayAnimatorCommand.PlayMode.Resume;
+		var stop = Place<PlayAnimatorCommand>("4 Stop");
+		stop.playMode = PlayAnimatorCommand.PlayMode.Stop;
+		pause.waitForFinish = resume.waitForFinish = stop.waitForFinish = true;
+		Trigger(play, pause, resume, stop).Execute();
+
+		var sequence = Place<USSequencer>("Cutscene");
+		sequence.Duration = 1f;
+		var seqPlay = Place<PlayuSequencer>("1 Play");
+		var seqPause = Place<PlayuSequencer>("2 Pause");
+		seqPause.playMode = PlayuSequencer.PlayMode.Pause;
+		var seqResume = Place<PlayuSequencer>("3 Resume");
+		seqResume.playMode = PlayuSequencer.PlayMode.Resume;
+		var seqStop = Place<PlayuSequencer>("4 Stop");
+		seqStop.playMode = PlayuSequencer.PlayMode.Stop;
+		foreach (var command in new[] { seqPlay, seqPause, seqResume, seqStop })
+			command.sequence = sequence;
+		seqPause.waitForFinish = seqResume.waitForFinish = seqStop.waitForFinish = true;
+		Trigger(seqPlay, seqPause, seqResume, seqStop).Execute();
+
+		Assert.True(pause.finished && seqPause.finished);
+		Assert.True(resume.executing && seqResume.executing);
+		EngineLoop.RunSeconds(1.1f);
+		Assert.True(resume.finished && stop.finished);
+		Assert.True(seqResume.finished && seqStop.finished);
+	}
+
+	[Fact]
 	public void SequencerCommandsThatDoNotWaitFinishAtOnceAndACancelStopsTheirSequence()
 	{
 		var sequence = Place<USSequencer>("Cutscene");

@@ -29,6 +29,10 @@ public class SceneCommandTests : SceneTest
 		EngineLoop.RunSeconds(0.6f);
 		Assert.Equal(4, wing.transform.position.y, 3);
 		Assert.True(tween.finished);
+
+		tween.tween(1, true);
+		EngineLoop.RunSeconds(1.1f);
+		Assert.Equal(0, wing.transform.position.y, 3);
 	}
 
 	[Fact]
@@ -94,6 +98,21 @@ public class SceneCommandTests : SceneTest
 		Assert.True(lamp.activeSelf);
 		Run<SetTagCommand>(c => { c.gamebj = lamp; c.tag = "Player"; });
 		Assert.Equal("Player", lamp.tag);
+	}
+
+	[Fact]
+	public void AHierarchySwitchedOnAgainKeepsAChildThatWasBusyWhenItWentOff()
+	{
+		var room = Place("Room");
+		var guard = Place("Guard", room);
+		Place<graph.WaitFrameCommand>("1_Wait", guard).waitFrame = 3;
+		guard.AddComponent<RTTrigger>().Execute();
+		Run<EnableGameObjectCommand>(c => { c.objectToEnable = room; c.enable = false; });
+		EngineLoop.RunFrame();
+		Assert.False(guard.activeInHierarchy);
+		Run<EnableGameObjectCommand>(c => c.objectToEnable = room);
+		EngineLoop.RunFrames(5);
+		Assert.True(guard.activeInHierarchy);
 	}
 
 	[Fact]

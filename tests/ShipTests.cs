@@ -1313,6 +1313,26 @@ public class ShipTests : SceneTest
 		Assert.True(many.CheckFulfilled());
 	}
 
+	[Fact]
+	public void AnEmissionRampReachesItsRateAndLetsTheListGoOn()
+	{
+		var smoke = Place<ParticleSystem>("Smoke");
+		smoke.emissionRate = 10;
+		var funnel = Place("Funnel");
+		var ramp = Place<AdjustParticleEmissionRateCommand>("1_Ramp", funnel);
+		ramp.particle = smoke;
+		ramp.emissionRate = 50;
+		ramp.timeValue = 1;
+		Place<LockCursorCommand>("2_Lock", funnel).enable = true;
+		funnel.AddComponent<RTTrigger>().Execute();
+		EngineLoop.RunSeconds(0.5f);
+		Assert.InRange(smoke.emissionRate, 25f, 35f);
+		Assert.False(Screen.lockCursor);
+		EngineLoop.RunSeconds(0.6f);
+		Assert.Equal(50f, smoke.emissionRate);
+		Assert.True(Screen.lockCursor);
+	}
+
 	// Job 54.
 	[Fact]
 	public void OnItsThreadARayOverTheMeshTriangleHitsItAndOneBesideItMisses()
