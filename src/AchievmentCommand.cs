@@ -62,7 +62,7 @@ public class AchievmentCommand : Command
                 }
 
                 string currentString = achievmentID.Replace("\n", String.Empty).Replace("\r", String.Empty);
-                if (Steamworks.SteamInterface.Stats.SetAchievement(currentString))
+                if (Steamworks.SteamInterface != null && Steamworks.SteamInterface.Stats.SetAchievement(currentString))
                 {
                     Debug.Log("Achievement Status: Successfully got an achievement!" + currentString);
                 }
@@ -75,7 +75,7 @@ public class AchievmentCommand : Command
             if (GUILayout.Button("CommandTestTutOrbit"))
             {
                 Debug.Log("Current achievementID TutOrbit");
-                if (Steamworks.SteamInterface.Stats.SetAchievement("TutOrbit"))
+                if (Steamworks.SteamInterface != null && Steamworks.SteamInterface.Stats.SetAchievement("TutOrbit"))
                 {
                     Debug.Log("Achievement Status: Successfully got an achievement!TutOrbit");
                 }

@@ -14,6 +14,9 @@ public class ParticleCountCondition : Condition
 			return true;
 		}
 		fulfilled = false;
+		if (!particle) {
+			return fulfilled;
+		}
 		if (biggerThen) {
 			// Both comparisons are strict, so a count exactly equal to particleCount is never
 			// fulfilled in either mode.

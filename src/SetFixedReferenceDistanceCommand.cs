@@ -18,8 +18,8 @@ public class SetFixedReferenceDistanceCommand : Command
 	{
 		base.Execute(context);
 		
-		// Needs at least two targets; a single target leaves the reference unchanged.
-		if (targets.Length > 1 && originObject)
+		// Needs at least one target; a single target is both the nearest and the farthest.
+		if (targets.Length > 0 && originObject)
 		{
 			Transform lastTarget = targets[0];
 			

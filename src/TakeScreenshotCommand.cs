@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class TakeScreenshotCommand : Command
 {
 	public UITexture screenshot;
+	private Texture2D lastScreenshot;
 
 	protected override void Execute( Context context )
 	{
@@ -39,6 +40,10 @@ public class TakeScreenshotCommand : Command
 			tex.ReadPixels( new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 			tex.Apply();
 			
+			// The texture of this command's previous screenshot is released.
+			if (lastScreenshot)
+				Destroy(lastScreenshot);
+			lastScreenshot = tex;
 			screeny.mainTexture = tex;
 		}
 		// Finish runs even when the target has vanished during the wait.

@@ -178,6 +178,24 @@ public class CommandTests : SceneTest
 	}
 
 	[Fact]
+	public void ACancelThatWaitsPassesOverAnEmptyEntry()
+	{
+		var trigger = Place("Trigger");
+		var wait = Step<graph.WaitFrameCommand>(trigger, "1");
+		wait.waitFrame = 3;
+		var run = trigger.AddComponent<RTTrigger>();
+		var canceller = Place("Canceller");
+		var cancel = Step<graph.CancelCommandsCommand>(canceller, "1");
+		cancel.commands = new List<Command> { null, wait };
+		cancel.waitForFinish = true;
+		run.Execute();
+		canceller.AddComponent<RTTrigger>().Execute();
+		EngineLoop.RunFrame();
+		Assert.False(wait.executing);
+		Assert.False(cancel.executing);
+	}
+
+	[Fact]
 	public void AnEventOfAnotherNameStopsTheList()
 	{
 		var count = Place<IntGameFlag>("Count");

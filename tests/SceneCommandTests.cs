@@ -129,6 +129,20 @@ public class SceneCommandTests : SceneTest
 	}
 
 	[Fact]
+	public void ACancelledFadeGivesTheShadersBackAndKeepsEachColourWithTheTargetAlpha()
+	{
+		var hull = Place<MeshRenderer>("Hull");
+		hull.sharedMaterials = new[] { new Material(Shader.Find("Diffuse")) { color = Color.red } };
+		var fade = Run<graph.ChangeMeshColorCommand>(c => { c.gameObj = hull.gameObject; c.sourceColor = Color.white; c.targetColor = new Color(0, 0, 0, 0); c.timeToChange = 2; c.alphaOnly = true; });
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Transparent/Diffuse", hull.sharedMaterial.shader.name);
+		Run<graph.CancelCommandsCommand>(c => c.commands = new System.Collections.Generic.List<Command> { fade });
+		EngineLoop.RunFrame();
+		Assert.Equal("Diffuse", hull.sharedMaterial.shader.name);
+		Assert.Equal(new Color(1, 0, 0, 0), hull.sharedMaterial.color);
+	}
+
+	[Fact]
 	public void AudioPlaysAndACommandWaitsForItsEnd()
 	{
 		var horn = Place<AudioSource>("Horn");
@@ -139,6 +153,38 @@ public class SceneCommandTests : SceneTest
 		Assert.True(horn.isPlaying);
 		Assert.True(play.executing);
 		EngineLoop.RunSeconds(0.6f);
+		Assert.False(play.executing);
+	}
+
+	[Fact]
+	public void AFadeEndsWithItsSoundAndAStopNeedsNoControl()
+	{
+		var horn = Place<AudioSource>("Horn");
+		horn.clip = new AudioClip { length = 1 };
+		var control = horn.gameObject.AddComponent<AudioSourceControl>();
+		var fadeOut = Run<graph.ControlAudioCommand>(c => { c.audioObject = control; c.controlMode = graph.ControlAudioCommand.ControlMode.FadeOut; c.waitForFinish = true; });
+		EngineLoop.RunFrame();
+		Assert.False(fadeOut.executing);
+		var fadeIn = Run<graph.ControlAudioCommand>(c => { c.audioObject = control; c.controlMode = graph.ControlAudioCommand.ControlMode.FadeIn; c.waitForFinish = true; });
+		EngineLoop.RunSeconds(1.2f);
+		Assert.False(horn.isPlaying);
+		Assert.False(fadeIn.executing);
+
+		var bell = Run<graph.ControlAudioCommand>(c => { c.gameObject.AddComponent<AudioSource>().clip = new AudioClip { length = 1 }; c.waitForFinish = true; });
+		Assert.True(bell.audio.isPlaying);
+		bell.StopAudio();
+		Assert.False(bell.audio.isPlaying);
+		Assert.False(bell.executing);
+	}
+
+	[Fact]
+	public void AMusicRequestThatWaitsIsDoneOnceMade()
+	{
+		var music = Place<MusicManager>("Music");
+		music.tracks.Add(new MusicManager.MusicTrack { key = "Harbour", clip = new AudioClip { length = 60 } });
+		var play = Run<graph.ControlMusicCommand>(c => { c.musicManager = music; c.key = "Harbour"; c.waitForFinish = true; });
+		EngineLoop.RunFrame();
+		Assert.True(music.audio.isPlaying);
 		Assert.False(play.executing);
 	}
 

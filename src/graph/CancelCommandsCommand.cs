@@ -83,9 +83,8 @@ public class CancelCommandsCommand : Command
                 {
                     Command c = Ref.get(comm);
                     DependsOn(c);
-                    // Throws when an entry resolves to null, even though the loop in Execute skips
-                    // null entries.
-                    if (c.executing)
+                    // Entries that resolve to null are skipped, as in Execute.
+                    if (c && c.executing)
                     {
                         return;
                     }

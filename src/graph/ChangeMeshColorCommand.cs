@@ -36,15 +36,17 @@ public class ChangeMeshColorCommand : Command
     }
 
     /// <summary>
-    /// Cancel captures the current shaders and colours, then snaps every material to targetColor at
-    /// once. The shaders are not swapped here.
+    /// Cancel stops the fade, puts the saved shaders back, captures the current shaders and colours,
+    /// then snaps every material to targetColor at once (only its alpha with alphaOnly).
     /// </summary>
     protected override void Cancel()
     {
         base.Cancel();
+        started = false;
         GameObject go = Ref.getObj(gameObj);
         if (go)
         {
+            ResetShaders();
             materials.Clear();
             colors.Clear();
             shaders.Clear();
@@ -69,7 +71,14 @@ public class ChangeMeshColorCommand : Command
             {
                 for (int i = 0; i < materials.Count; i++)
                 {
-                    materials[i].color = targetColor;
+                    if (alphaOnly)
+                    {
+                        materials[i].color = new Color(colors[i].r, colors[i].g, colors[i].b, targetColor.a);
+                    }
+                    else
+                    {
+                        materials[i].color = targetColor;
+                    }
                 }
             }
             else

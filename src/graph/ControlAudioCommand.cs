@@ -199,6 +199,12 @@ public class ControlAudioCommand : Command
                             audioStarted = false;
                         }
                     }
+                    // A source that is not playing, or no longer, has nothing left to fade.
+                    else
+                    {
+                        Finish(true);
+                        audioStarted = false;
+                    }
                     break;
                 case ControlMode.FadeIn:
                     if (sfx && sfx.audio.isPlaying)
@@ -216,6 +222,12 @@ public class ControlAudioCommand : Command
                             Finish(true);
                             audioStarted = false;
                         }
+                    }
+                    // A clip that ends before the fade completes ends the command too.
+                    else
+                    {
+                        Finish(true);
+                        audioStarted = false;
                     }
                     break;
                 // Play and Pause modes finish once the source stops playing, which a paused source
@@ -247,12 +259,19 @@ public class ControlAudioCommand : Command
 
     public void StopAudio()
     {
-        // Only the plain audio source is checked, but the AudioSourceControl on this object is
-        // what gets stopped.
+        // Only the plain audio source is checked; it is stopped through the AudioSourceControl on
+        // this object where there is one.
         if (audio && audio.clip && audio.isPlaying)
         {
             AudioSourceControl ac = GetComponent<AudioSourceControl>();
-            ac.Stop();
+            if (ac)
+            {
+                ac.Stop();
+            }
+            else
+            {
+                audio.Stop();
+            }
             audioStarted = false;
             Finish(true);
         }

@@ -35,11 +35,9 @@ public class ControlMusicCommand : Command
                 case ControlMode.FadeOut:
                     e.FadeOutMusic(key);
                     break;
-                // FadeIn returns at once, skipping any later steps, exactly as the other modes do
-                // by breaking out of the switch.
                 case ControlMode.FadeIn:
                     e.FadeInMusic(key, loop);
-                    return;
+                    break;
                 case ControlMode.StopAll:
                     e.StopAllMusic();
                     break;
@@ -47,6 +45,8 @@ public class ControlMusicCommand : Command
                     Finish(false);
                     return;
             }
+            // The manager tells no end to wait for, so the command is done once the request is made.
+            Finish(true);
         }
         else
         {

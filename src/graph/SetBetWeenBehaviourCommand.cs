@@ -52,9 +52,9 @@ public class SetBetWeenBehaviourCommand : Command
         BetweenBehaviour beh = Ref.get(behaviour);
         if (beh && started)
         {
-            // Example: source 0.2, target 0.8, time 2, timer 1 gives 0.5. The ratio is set before
-            // the timer check, so the last value may pass the target by up to one frame's delta.
-            beh.ratio = sourceRatio + delta * timer / timeToChange;
+            // Example: source 0.2, target 0.8, time 2, timer 1 gives 0.5. On the last frame the
+            // timer has passed the duration, and the ratio stops at the target.
+            beh.ratio = sourceRatio + delta * Mathf.Min(timer / timeToChange, 1);
             if (timer >= timeToChange)
             {
                 Finish(true);

@@ -23,6 +23,7 @@ public class WaitFixedUpdateCommand : Command
     {
         base.Cancel();
         waitingFixed = 0;
+        waiting = false;
         Finish(true);
     }
 
