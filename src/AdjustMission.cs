@@ -21,6 +21,7 @@ public class AdjustMission : RTComponent {
 
     public float alpha = 0.5f;
     private List<string> saveGames = new List<string>();
+    private List<Button> lockedButtons = new List<Button>();
     /// <summary>
     /// The button lists are rebuilt on every enable before the lock check.
     /// </summary>
@@ -34,6 +35,20 @@ public class AdjustMission : RTComponent {
 
     private void Adjust() {
         GetSaves();
+        // Buttons locked on an earlier enable get back what DoButton replaced, so they are checked
+        // by their own keys again and stay unlocked once their mission has an autosave.
+        foreach (Button button in lockedButtons) {
+            for (int i = 0; i < button.widgets.Length; i++) {
+                button.widgets[i].alpha = button.alphas[i];
+            }
+            for (int i = 0; i < button.locas.Length; i++) {
+                button.locas[i].key = button.keys[i];
+            }
+            if (button.command) {
+                button.command.enabled = true;
+            }
+        }
+        lockedButtons.Clear();
 
         foreach (Button button in buttonClass) {
             if (button.locas.Length > 0) {
@@ -53,9 +68,13 @@ public class AdjustMission : RTComponent {
         }
     }
     /// <summary>
-    /// Fades all widgets, replaces every text with lockKey and disables the button command.
+    /// Fades all widgets, replaces every text with lockKey and disables the button command; the
+    /// replaced alphas and keys are kept for the next Adjust.
     /// </summary>
     private void DoButton(Button button) {
+        button.alphas = Array.ConvertAll(button.widgets, wid => wid.alpha);
+        button.keys = Array.ConvertAll(button.locas, loca => loca.key);
+        lockedButtons.Add(button);
         foreach (UIWidget wid in button.widgets) {
             wid.alpha = alpha;
         }
@@ -94,5 +113,7 @@ public class AdjustMission : RTComponent {
         public UIButtonCommand command;
         public UIWidget[] widgets;
         public UILocalize[] locas;
+        public float[] alphas;
+        public string[] keys;
     }
 }

@@ -154,6 +154,8 @@ public class AttentionSign : RTComponent
             }
             else
             {
+                // The timer starts again, so a key added while the sign closes is shown next.
+                this.time = 0;
                 this.anims.Play("CloseSign");
                 this.mode = State.Closed;
             }

@@ -677,7 +677,7 @@ public class ConversationLoader : RTBase
 	/// </summary>
 	public string readState (ConversationState currentState, int currentIdentLevel)
 	{
-		string line = reader.ReadLine ();
+		string line = readLine (reader);
 		//all substates have unique names, by adding a counter
 		int subStateCnt = 0;
 
@@ -729,14 +729,14 @@ public class ConversationLoader : RTBase
 			}
 			line = readStatesLine (lineId, conditionStr, actionStr, textID, roleAliasStr, ref talkStr, currentState, currentIdentLevel, ref subStateCnt);
 			if (line == null)
-				line = reader.ReadLine ();
+				line = readLine (reader);
 		}
 		return null;
 	}
 
     /// <summary>
-    /// The first state reuses an existing ConversationState component; each later block re-inits
-    /// that same component with a new name and adds it to States again.
+    /// The first state reuses an existing ConversationState component; each later block gets a
+    /// new one.
     /// </summary>
     public void readStates()
     {
@@ -758,6 +758,10 @@ public class ConversationLoader : RTBase
         do
         {
             state++;
+            if (state > 1)
+            {
+                currentState = gameObject.AddComponent<ConversationState>();
+            }
             currentState.Init(conversation);
             currentState.Name = "Unnamed" + state;
             line = readState(currentState, 0);

@@ -133,6 +133,8 @@ public class ConversationState : RTComponent
 			return;
 		}
 		lastPreInputFrame = Time.frameCount;
+		// Each line waits the configured time unless its own clip sets the wait below.
+		waitTime = gameObject.GetComponent<DialogSystem> ().timeToLive;
 			
 		//Execute Action if condition is satisfied
 		bool condIsFulfilled = false;

@@ -57,7 +57,7 @@ public class LoadSceneCommand : Command
 					loadingAnimation.DontDestroy();
 				}
 				Debug.Log("--------------------StartLOADING-----------------" + gameObject.name);
-				Application.LoadLevel(scene);
+				Application.LoadLevel(reload ? Application.loadedLevelName : scene);
 			}
 			else
 			{
@@ -102,7 +102,7 @@ public class LoadSceneCommand : Command
         else
         {
             print("level cand be loaded");
-            Finish(true);
+            Finish(false);
         }
 	}
 	

@@ -135,6 +135,24 @@ public class ConversationTests : SceneTest
 	}
 
 	[Fact]
+	public void AKeyAddedWhileTheSignClosesIsShownNext()
+	{
+		GameObject signObject = Place("Sign");
+		signObject.AddComponent<Animation>()["CloseSign"].clip.length = 1;
+		UILocalize loca = Place<UILabel>("Label", signObject).gameObject.AddComponent<UILocalize>();
+		AttentionSign sign = signObject.AddComponent<AttentionSign>();
+		sign.loca = loca;
+		sign.audioSourceControl = signObject.AddComponent<AudioSourceControl>();
+		sign.timeLimit = 2;
+
+		sign.AddAttentionKey("Welcome");
+		EngineLoop.RunSeconds(2.5f);
+		sign.AddAttentionKey("NewLog");
+		EngineLoop.RunSeconds(1);
+		Assert.Equal("Neuer Eintrag im Logbuch", loca.GetComponent<UILabel>().text);
+	}
+
+	[Fact]
 	public void TalkingAgainLeavesOutTheLinesAndOptionsWhoseConditionsFail()
 	{
 		gold.value = 7;
@@ -196,5 +214,30 @@ public class ConversationTests : SceneTest
 		loader.normalLoader = false;
 		loader.testDialogText = "1\t\t!! Def Role\t\t\t1 Captain\n2\t\t\tT2\t2\tWho speaks?\n";
 		Assert.Throws<KeyNotFoundException>(() => loader.loadConversation());
+	}
+
+	[Fact]
+	public void EachBlockOfAScriptIsAStateOfItsOwn()
+	{
+		ConversationLoader loader = dialog.GetComponent<ConversationLoader>();
+		loader.normalLoader = false;
+		loader.testDialogText = "1\t\t!! Def Role\t\t\t1 Captain\n2\t\t\t\t1\tAhoy!\n3\t\t[Ende]\n4\t\t--\n5\t\t\t\t1\tAnother time.\n";
+		dialog.StartDialog(null, false, 0, null, false, false);
+		Assert.Equal(new[] { "Captain: Ahoy!" }, Listen());
+		Assert.Equal(new[] { "Unnamed1", "Ende", "Unnamed2" }, loader.conversation.States.Select(s => s.Name));
+	}
+
+	[Fact]
+	public void AfterAVoicedLineTheNextLineWaitsForAClickAgain()
+	{
+		dialog.gameObject.AddComponent<AudioSource>();
+		ConversationLoader loader = dialog.GetComponent<ConversationLoader>();
+		loader.normalLoader = false;
+		loader.testDialogText = "1\t\t!! Def Role\t\t\t1 Captain\n2\t\t\t\t1\tAhoy!\n3\t\t\t\t1\tHear this.\n4\t\t\t\t1\tWell?\n5\t\t[Ende]\n";
+		dialog.StartDialog(null, false, 0, null, true, false);
+		dialog.GetComponents<ConversationCommandSpeak>()[1].soundFile = new AudioClip { length = 1 };
+		dialog.GetComponentInChildren<Character>().transform.FindChild("DialogButton").SendMessage("OnClick");
+		EngineLoop.RunSeconds(4);
+		Assert.Equal(new[] { "Captain: Well?" }, Listen());
 	}
 }

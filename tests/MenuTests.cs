@@ -246,6 +246,20 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
+	public void AReloadWithoutLoadingScreenLoadsTheCurrentLevelAgain()
+	{
+		EngineLoop.RegisterLevel("ReloadHarbour", () =>
+			Place<LoadSceneCommand>("0_Retry", Place("Retry"), c => { c.reload = true; c.dontNeedLoadingScreen = true; }));
+		Application.LoadLevel("ReloadHarbour");
+		EngineLoop.RunFrames(2);
+
+		Run(GameObject.Find("Retry"));
+		EngineLoop.RunFrame();
+		Assert.Equal("ReloadHarbour", Application.loadedLevelName);
+		Assert.NotNull(GameObject.Find("Retry"));
+	}
+
+	[Fact]
 	public void TheLoaderReleasesTheCommandWaitingForItsBundles()
 	{
 		Place<AssetBundleManager>("Bundles");

@@ -292,5 +292,13 @@ public class SaveQualityTests : SceneTest
 		Assert.Equal(new object[] { 1f, "Kampagne1Mission1", true, 0.5f, "Locked", false },
 			new object[] { labels[0].alpha, labels[0].GetComponent<UILocalize>().key, buttons[0].GetComponent<UIButtonCommand>().enabled,
 				labels[1].alpha, labels[1].GetComponent<UILocalize>().key, buttons[1].GetComponent<UIButtonCommand>().enabled });
+
+		// Once the second mission has its autosave, the menu unlocks its button when it shows again.
+		menu.active = false;
+		manager.SaveGame("RTAUTOSAVE#Kampagne1Mission2_2026");
+		menu.active = true;
+		EngineLoop.RunFrame();
+		Assert.Equal(new object[] { 1f, "Kampagne1Mission2", true },
+			new object[] { labels[1].alpha, labels[1].GetComponent<UILocalize>().key, buttons[1].GetComponent<UIButtonCommand>().enabled });
 	}
 }
