@@ -37,7 +37,7 @@ public class ImmediateEnableGameObjectCommand : Command
 					rt.shouldDisableRecursive = false;
 				}
 				
-				RTComponent[] components2 = gObj.GetComponentsInChildren<RTComponent>();
+				RTComponent[] components2 = gObj.GetComponentsInChildren<RTComponent>(true);
 				foreach(RTComponent rt in components2)
 				{
 					rt.shouldDisable = false;
@@ -104,7 +104,7 @@ public class ImmediateEnableGameObjectCommand : Command
 				{
 					foreach(RTComponent rt in gObj.GetComponents<RTComponent>())
 					{
-						rt.ShouldDisable(true);
+						rt.ShouldDisable(false);
 					}
 				}
 				else

@@ -536,7 +536,7 @@ public class RTComponent : RTBase
 			return;
 		}
 		shouldDisable = true;
-		shouldDisableRecursive = false;
+		shouldDisableRecursive = recursive;
 		WillDisable();
 		UpdateDisabling();
 	}

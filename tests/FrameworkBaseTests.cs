@@ -67,6 +67,7 @@ public class FrameworkBaseTests : SceneTest
 		var root = Place<Recorder>("Root");
 		var busyChild = Place<Recorder>("Busy", root.gameObject);
 		busyChild.busy = true;
+		var lamp = Place("Lamp", root.gameObject);
 		EngineLoop.RunFrame();
 
 		root.ShouldDisable();
@@ -77,6 +78,7 @@ public class FrameworkBaseTests : SceneTest
 		EngineLoop.RunFrames(2);
 		Assert.False(root.gameObject.active);
 		Assert.False(busyChild.gameObject.active);
+		Assert.False(lamp.activeSelf);
 	}
 
 	[Fact]

@@ -113,6 +113,19 @@ public class SceneCommandTests : SceneTest
 		Run<EnableGameObjectCommand>(c => c.objectToEnable = room);
 		EngineLoop.RunFrames(5);
 		Assert.True(guard.activeInHierarchy);
+
+		// The immediate command does the same with its children, and without them leaves them be.
+		guard.GetComponent<RTTrigger>().Execute();
+		Run<EnableGameObjectCommand>(c => { c.objectToEnable = room; c.enable = false; });
+		EngineLoop.RunFrame();
+		Run<ImmediateEnableGameObjectCommand>(c => { c.obj = room; c.childsAlso = true; });
+		EngineLoop.RunFrames(5);
+		Assert.True(guard.activeInHierarchy);
+		room.AddComponent<RTTrigger>();
+		Run<ImmediateEnableGameObjectCommand>(c => { c.obj = room; c.enable = false; });
+		EngineLoop.RunFrame();
+		Run<ImmediateEnableGameObjectCommand>(c => c.obj = room);
+		Assert.True(guard.activeInHierarchy);
 	}
 
 	[Fact]
