@@ -26,7 +26,7 @@ public class PlatformCondition : Condition
 
 		fulfilled = false;
 		// Any listed platform that matches sets fulfilled, and an empty list gives false. PC
-		// covers only the Windows player and editor; Webplayer only the web players.
+		// covers only the Windows player and editor. The Webplayer entry also matches LinuxPlayer.
 		foreach (Platform platform in platforms) {
 			switch (platform) {
 			case Platform.Android:
@@ -45,7 +45,7 @@ public class PlatformCondition : Condition
 				}
 				break;
 			case Platform.Webplayer:
-				if (Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform == RuntimePlatform.OSXWebPlayer) {
+				if (Application.platform == RuntimePlatform.WindowsWebPlayer || Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.LinuxPlayer) {
 					fulfilled = true;
 				}
 				break;

@@ -42,6 +42,11 @@ public class PlayAnimCommand : Command {
 				anim.Reset(false);
 			}
 			anim.Play();
+			// A looping animation never ends by itself, so it is not waited for; the command
+			// finishes as soon as play starts. A Once animation is waited for in Act.
+			if(anim.mode == RTUISpriteAnimation.Mode.Loop){
+				Finish(true);
+			}
 		} else {
 			logWarning("No spriteAnimation connected to: "+gameObject.name);
 			Finish(false);

@@ -917,26 +917,25 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
-	public void ALoopingAnimationHoldsItsCommandUntilAnotherStopsIt()
+	public void ALoopingAnimationLetsItsListGoOnUntilAnotherCommandStopsIt()
 	{
 		var flag = Flag(RTUISpriteAnimation.Mode.Loop);
 		var sprite = flag.GetComponent<UISprite>();
 		var wave = Place("Wave");
-		Place<PlayAnimCommand>("0_Play", wave, c => { c.spriteAnimation = flag; c.resetFramesOnFinish = true; });
+		Place<PlayAnimCommand>("0_Play", wave, c => { c.spriteAnimation = flag; });
 		Place<LockCursorCommand>("1_Lock", wave).enable = true;
 		Run(wave);
+		Assert.True(Screen.lockCursor);
 		EngineLoop.RunSeconds(0.35f);
 		Assert.Equal("Flag1", sprite.spriteName);
-		Assert.False(Screen.lockCursor);
 		EngineLoop.RunSeconds(0.1f);
 		Assert.Equal("Flag2", sprite.spriteName);
 
 		var stop = Place("Stop");
 		Place<PlayAnimCommand>("0_Stop", stop, c => { c.spriteAnimation = flag; c.stopAnim = true; });
 		Run(stop);
-		EngineLoop.RunFrames(2);
-		Assert.True(Screen.lockCursor);
-		Assert.Equal("Flag1", sprite.spriteName);
+		EngineLoop.RunSeconds(0.5f);
+		Assert.Equal("Flag2", sprite.spriteName);
 	}
 
 	[Fact]

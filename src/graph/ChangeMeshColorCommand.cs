@@ -36,17 +36,19 @@ public class ChangeMeshColorCommand : Command
     }
 
     /// <summary>
-    /// Cancel stops the fade, puts the saved shaders back, captures the current shaders and colours,
-    /// then snaps every material to targetColor at once (only its alpha with alphaOnly).
+    /// Cancel stops a running fade and puts its saved shaders back, captures the current shaders and
+    /// colours, then snaps every material to targetColor at once (only its alpha with alphaOnly).
     /// </summary>
     protected override void Cancel()
     {
         base.Cancel();
-        started = false;
         GameObject go = Ref.getObj(gameObj);
         if (go)
         {
-            ResetShaders();
+            if (started)
+            {
+                ResetShaders();
+            }
             materials.Clear();
             colors.Clear();
             shaders.Clear();
@@ -86,6 +88,7 @@ public class ChangeMeshColorCommand : Command
                 logWarning("ChangeColorCommand: There are no Materials.");
             }
         }
+        started = false;
         Finish(true);
     }
 
