@@ -457,9 +457,10 @@ public class RenderingTests : SceneTest
 		Assert.Equal(1, lost);
 	}
 
-	// Job 71
-	[Fact]
-	public void ABallDroppedIntoTheRippleWaterMakesARippleAndIsUsedUp()
+	/// <summary>
+	/// A ripple pool of 16 x 16 vertices over a terrain, after its first frame.
+	/// </summary>
+	static MeshWater Pool()
 	{
 		Place<Terrain>("Terrain");
 		var pool = Place("Pool");
@@ -469,9 +470,17 @@ public class RenderingTests : SceneTest
 		grid.sizeX = 15;
 		grid.sizeY = 15;
 		pool.AddComponent<MeshRenderer>();
-		pool.AddComponent<MeshWater>();
+		var water = pool.AddComponent<MeshWater>();
 		pool.SetActive(true);
 		EngineLoop.RunFrame();
+		return water;
+	}
+
+	// Job 71
+	[Fact]
+	public void ABallDroppedIntoTheRippleWaterMakesARippleAndIsUsedUp()
+	{
+		var pool = Pool().gameObject;
 		var mesh = pool.GetComponent<MeshFilter>().sharedMesh;
 		Assert.True(mesh.vertices[8 * 16 + 8].y > 0.9f);
 		Assert.Equal(0f, mesh.vertices[4 * 16 + 4].y);
@@ -489,21 +498,11 @@ public class RenderingTests : SceneTest
 	[Fact]
 	public void ARippleAtTheStartOfARowSpreadsAlongItsOwnRow()
 	{
-		Place<Terrain>("Terrain");
-		var pool = Place("Pool");
-		pool.SetActive(false);
-		pool.AddComponent<BoxCollider>();
-		var grid = pool.AddComponent<DynamicGrid>();
-		grid.sizeX = 15;
-		grid.sizeY = 15;
-		pool.AddComponent<MeshRenderer>();
-		var water = pool.AddComponent<MeshWater>();
-		pool.SetActive(true);
-		EngineLoop.RunFrame();
+		var water = Pool();
 		water.SetPreassure(new Vector2(0, 8), 1f, 1f);
 		EngineLoop.RunFrame();
 
-		var mesh = pool.GetComponent<MeshFilter>().sharedMesh;
+		var mesh = water.GetComponent<MeshFilter>().sharedMesh;
 		Assert.True(mesh.vertices[8 * 16 + 1].y > 0f);
 		Assert.Equal(0f, mesh.vertices[7 * 16 + 15].y);
 	}
