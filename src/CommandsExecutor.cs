@@ -60,9 +60,8 @@ public class CommandsExecutor : RTComponent
 		base.Act();
 		if (!executing) return;
 		// Several commands that finish at once are all advanced within one frame; the loop stops
-		// at the first unfinished command, at the end of the list, or when a command stopped it. A
-		// command that is missing or destroyed counts as finished.
-		while (executing && (currentCommandIdx == -1 || !Ref.get(executedCommands[currentCommandIdx]) || Ref.get(executedCommands[currentCommandIdx]).CheckFinished()))
+		// at the first unfinished command, at the end of the list, or when a command stopped it.
+		while (executing && (currentCommandIdx == -1 || FinishedOrGone(executedCommands[currentCommandIdx])))
 		{
 			if (currentCommandShouldBeDisabledAfterExecution)
 			{
@@ -93,6 +92,15 @@ public class CommandsExecutor : RTComponent
 					currentCommand.DoCancel();
 			}
 		}
+	}
+
+	/// <summary>
+	/// A command that is missing or destroyed counts as finished.
+	/// </summary>
+	private static bool FinishedOrGone(Command command)
+	{
+		Command resolved = Ref.get(command);
+		return !resolved || resolved.CheckFinished();
 	}
 
 	private void OnApplicationQuit()

@@ -188,20 +188,26 @@ public class DynamicReferencesContainer : RTComponent {
 			if (cont && cont.useAsRoot()) {
 				return "[" + cont.getName() + "]:" + comp.GetType().Name;
 			}
-			// A later component of the same type gets "#n", counted from 1 as GetObjectFromPath
-			// counts, so the path resolves to this component and not the first of its type.
-			int n = 0;
-			foreach (Component c in comp.GetComponents<Component>()) {
-				if (c && c.GetType() == comp.GetType()) {
-					n++;
-				}
-				if (c == comp) {
-					break;
-				}
-			}
-			return GetObjectPath(comp.gameObject) + ":" + comp.GetType().Name + (n > 1 ? "#" + n : string.Empty);
+			return GetObjectPath(comp.gameObject) + ":" + GetComponentName(comp);
 		}
 		return string.Empty;
+	}
+
+	/// <summary>
+	/// The component's type name; a later component of the same type gets "#n", counted from 1 as
+	/// GetObjectFromPath counts, so a path resolves to this component and not the first of its type.
+	/// </summary>
+	public static string GetComponentName(Component comp) {
+		int n = 0;
+		foreach (Component c in comp.GetComponents<Component>()) {
+			if (c && c.GetType() == comp.GetType()) {
+				n++;
+			}
+			if (c == comp) {
+				break;
+			}
+		}
+		return comp.GetType().Name + (n > 1 ? "#" + n : string.Empty);
 	}
 	
 	/// <summary>

@@ -246,17 +246,8 @@ public class RTCoolEditor : RTBase
             if (!component)
                 return string.Empty;
 
-            // A later component of the same type gets "#n", counted from 1 as GetObjectFromPath
-            // counts, so the path resolves to this component and not the first of its type.
-            int n = 0;
-            foreach (Component c in component.GetComponents<Component>())
-            {
-                if (c && c.GetType() == component.GetType())
-                    n++;
-                if (c == component)
-                    break;
-            }
-            string type = component.GetType().Name + (n > 1 ? "#" + n : string.Empty);
+            // "Type#n" for a later component of its type, as the references container writes it.
+            string type = DynamicReferencesContainer.GetComponentName(component);
 
             if (component.gameObject == this.gameObject)
                 return ":" + type;

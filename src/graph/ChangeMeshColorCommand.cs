@@ -71,17 +71,7 @@ public class ChangeMeshColorCommand : Command
             }
             if (materials.Count > 0)
             {
-                for (int i = 0; i < materials.Count; i++)
-                {
-                    if (alphaOnly)
-                    {
-                        materials[i].color = new Color(colors[i].r, colors[i].g, colors[i].b, targetColor.a);
-                    }
-                    else
-                    {
-                        materials[i].color = targetColor;
-                    }
-                }
+                SetTargetColors();
             }
             else
             {
@@ -103,6 +93,25 @@ public class ChangeMeshColorCommand : Command
             Color c = materials[i].color;
             materials[i].shader = shaders[i];
             materials[i].color = c;
+        }
+    }
+
+    /// <summary>
+    /// Every material takes targetColor; with alphaOnly it keeps its saved RGB and takes only the
+    /// alpha.
+    /// </summary>
+    private void SetTargetColors()
+    {
+        for (int i = 0; i < materials.Count; i++)
+        {
+            if (alphaOnly)
+            {
+                materials[i].color = new Color(colors[i].r, colors[i].g, colors[i].b, targetColor.a);
+            }
+            else
+            {
+                materials[i].color = targetColor;
+            }
         }
     }
 
@@ -193,17 +202,7 @@ public class ChangeMeshColorCommand : Command
                 }
                 else
                 {
-                    for (int i = 0; i < materials.Count; i++)
-                    {
-                        if (alphaOnly)
-                        {
-                            materials[i].color = new Color(colors[i].r, colors[i].g, colors[i].b, targetColor.a);
-                        }
-                        else
-                        {
-                            materials[i].color = targetColor;
-                        }
-                    }
+                    SetTargetColors();
                     // Shaders go back only after the final colour is set, keeping that colour.
                     ResetShaders();
                     Finish(true);
