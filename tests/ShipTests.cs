@@ -283,6 +283,20 @@ public class ShipTests : SceneTest
 		EngineLoop.RunSeconds(1);
 		Assert.InRange(rudder.Value, 0.18f, 0.21f);
 
+		// A joystick's stick sets thrust and rudder, and releasing it centres them.
+		Input.ConnectJoystick("Pad");
+		Input.SetAxis("JVertical", 0.8f);
+		Input.SetAxis("JHorizontal", -0.6f);
+		EngineLoop.RunFrames(2);
+		Assert.Equal(0.8f, left.Value, 3);
+		Assert.Equal(-0.6f, rudder.Value, 3);
+		Input.SetAxis("JVertical", 0);
+		Input.SetAxis("JHorizontal", 0);
+		EngineLoop.RunFrames(2);
+		Assert.Equal(0f, left.Value);
+		Assert.Equal(0f, right.Value);
+		Assert.Equal(0f, rudder.Value);
+
 		// Stopping the ship drops the fixed thrust of the three engines and the ship's speed.
 		var ship = Place<Rigidbody>("Ship");
 		ship.useGravity = false;
@@ -302,30 +316,6 @@ public class ShipTests : SceneTest
 		EngineLoop.RunFrame();
 		Assert.Equal(0f, middle.Value);
 		Assert.Equal(Vector3.zero, ship.velocity);
-	}
-
-	[Fact]
-	public void ReleasingTheJoystickCentresTheThrustAndTheRudder()
-	{
-		Input.ConnectJoystick("Pad");
-		var left = Place<ThrusterControl>("Left");
-		var right = Place<ThrusterControl>("Right");
-		var two = Place<TwoEngineController>("Two");
-		two.leftThrustControl = left;
-		two.rightThrustControl = right;
-		var rudder = Place<RudderControl>("Rudder");
-		Place<RudderController>("RudderController").rudderControl = rudder;
-		Input.SetAxis("JVertical", 0.8f);
-		Input.SetAxis("JHorizontal", -0.6f);
-		EngineLoop.RunFrames(2);
-		Assert.Equal(0.8f, left.Value, 3);
-		Assert.Equal(-0.6f, rudder.Value, 3);
-		Input.SetAxis("JVertical", 0);
-		Input.SetAxis("JHorizontal", 0);
-		EngineLoop.RunFrames(2);
-		Assert.Equal(0f, left.Value);
-		Assert.Equal(0f, right.Value);
-		Assert.Equal(0f, rudder.Value);
 	}
 
 	// Job 57.
