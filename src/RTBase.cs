@@ -174,7 +174,7 @@ public class RTBase : MonoBehaviour
 				return comp;
 			parentTrans = parentTrans.parent;
 		}
-		return (T)null;
+		return null;
 	}
 
 	public static void Kill<T>(ref T obj) where T : UnityEngine.Object
@@ -184,7 +184,7 @@ public class RTBase : MonoBehaviour
 			return;
 		GameObject.Destroy(obj);
 		// Clears the caller's reference so it cannot be used after the destroy.
-		obj = (T)null;
+		obj = null;
 
 	}
 
@@ -193,7 +193,7 @@ public class RTBase : MonoBehaviour
 		if (obj == null)
 			return;
 		GameObject.DestroyImmediate(obj);
-		obj = (T)null;
+		obj = null;
 
 	}
 
@@ -305,7 +305,7 @@ public class RTBase : MonoBehaviour
 			return comp;
 		// Only when no child has the component yet, a new child with the given name is created
 		// under this object.
-		return new GameObject(childNameIfCreated) { transform = { parent = transform } }.AddComponent(type); ;
+		return new GameObject(childNameIfCreated) { transform = { parent = transform } }.AddComponent(type);
 	}
 
 	public T NeedComponent<T>(string childNameIfCreated) where T : Component
@@ -313,7 +313,7 @@ public class RTBase : MonoBehaviour
 		var comp = transform.GetComponentInChildren<T>();
 		if (comp)
 			return comp;
-		return new GameObject(childNameIfCreated) { transform = { parent = transform } }.AddComponent<T>(); ;
+		return new GameObject(childNameIfCreated) { transform = { parent = transform } }.AddComponent<T>();
 	}
 
 	public GameObject needChildByName(string name)
@@ -343,7 +343,7 @@ public class RTBase : MonoBehaviour
 				}
 			}
 		}
-		return (T)null;
+		return null;
 	}
 
 	public T[] FindChildren<T>() where T : Component
@@ -378,7 +378,7 @@ public class RTBase : MonoBehaviour
 			if (comp)
 				return comp;
 		}
-		return (T)null;
+		return null;
 	}
 
 	//Evades the "name of component gameObject" and implements GetComponent for Components in ancestors
@@ -390,7 +390,7 @@ public class RTBase : MonoBehaviour
 			if (comp)
 				return comp;
 		}
-		return (T)null;
+		return null;
 	}
 
 	public T getRef<T>() where T : Component

@@ -354,7 +354,7 @@ public class RTComponent : RTBase
 	{
 		var state = getCurrentCallState();
 		// Also includes this component's own object and all active children.
-		var comps = (this as Component).GetComponentsInChildren<RTComponent>();
+		var comps = GetComponentsInChildren<RTComponent>();
 		for (int i = 0; i < comps.Length; i++)
 		{
 			comps[i].DependsOnComponent(state, dependsOnAncestors);

@@ -31,7 +31,7 @@ public class SetStringGameFlagCommand : Command
 			{
 				// In context mode the field holds the context key, not the value; a non-string
 				// result leaves the flag unchanged but still saves it.
-				object result = (object)context [value];
+				object result = context [value];
 				
 				if (result is string)
 				{
