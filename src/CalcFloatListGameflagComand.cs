@@ -5,7 +5,7 @@ public class CalcFloatListGameflagComand : Command
 {
 	public FloatListGameFlag listFlag;
 	public FloatGameFlag addedValues;
-	float values = 0;
+	float sum = 0;
 	
 	/// <summary>
 	/// Writes the sum of the list into addedValues. An empty list stores 0. For example, {1.5, 2,
@@ -18,19 +18,19 @@ public class CalcFloatListGameflagComand : Command
 
 		// The running total is reset on every run. Without this, repeated executions would
 		// accumulate.
-		values = 0;
-		FloatListGameFlag fglScore = listFlag.Ref();
+		sum = 0;
+		FloatListGameFlag list = listFlag.Ref();
 
-		if (fglScore)
+		if (list)
 		{
-			foreach (var v in fglScore.floatList)
+			foreach (var v in list.floatList)
 			{
-				values += v;
+				sum += v;
 			}
 
-			var fgefkGameFlag = addedValues.Ref();
-			fgefkGameFlag.value = values;
-			fgefkGameFlag.Save();
+			var sumFlag = addedValues.Ref();
+			sumFlag.value = sum;
+			sumFlag.Save();
 		}
 	}
 

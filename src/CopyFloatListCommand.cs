@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Collections.Generic;
 
 
 public class CopyFloatListCommand : Command
@@ -15,10 +14,10 @@ public class CopyFloatListCommand : Command
 		
 		base.Execute( context );
 
-		FloatListGameFlag cop = copyList.Ref();
-		FloatListGameFlag _ov = overrideList.Ref();
+		FloatListGameFlag source = copyList.Ref();
+		FloatListGameFlag target = overrideList.Ref();
 
-		if (cop && _ov)
+		if (source && target)
 		{
 			// With excludeZero, the target is padded with zeros up to the source length. Then only
 			// nonzero source entries overwrite it. For example, source {0, 5} onto {3} gives {3,
@@ -26,24 +25,24 @@ public class CopyFloatListCommand : Command
 			if (excludeZero)
 			{
 				
-				if (_ov.floatList.Count < cop.floatList.Count)
+				if (target.floatList.Count < source.floatList.Count)
 				{
-					_ov.floatList.AddRange(new float[cop.floatList.Count - _ov.floatList.Count]);
+					target.floatList.AddRange(new float[source.floatList.Count - target.floatList.Count]);
 				}
 
-				for (int i = 0; i < cop.floatList.Count; i++) {
-					if (cop.floatList[i] != 0)
-						_ov.floatList[i] = cop.floatList[i];
+				for (int i = 0; i < source.floatList.Count; i++) {
+					if (source.floatList[i] != 0)
+						target.floatList[i] = source.floatList[i];
 				}
 				
-				_ov.Save();
+				target.Save();
 			}else{
 				
 				// Without excludeZero, both flags share one list instance, so later edits to
 				// either show in both.
-				_ov.floatList = cop.floatList;
+				target.floatList = source.floatList;
 				
-				_ov.Save();
+				target.Save();
 			}
 		}
 	}

@@ -67,19 +67,19 @@ public class DynamicReferencesContainer : RTComponent {
 			IList list = fi != null ? fi.GetValue(obj) as IList : null;
 			if (list == null)
 				return null;
-			string ids = DynamicReferencesContainer.parse(ref relPath, new char[]{'.', '\n'}, out delimiter);
-			int idi;
-			if (!int.TryParse(ids, out idi)) // ".Message#Ressources.Debris.score\n"
+			string indexString = DynamicReferencesContainer.parse(ref relPath, new char[]{'.', '\n'}, out delimiter);
+			int index;
+			if (!int.TryParse(indexString, out index)) // ".Message#Ressources.Debris.score\n"
 				return null;
 			// Lookups never grow a list; only updateReference pads it.
-			if (list.Count < (idi + 1)) {
-				Debug.LogWarning("List Size too small for reference: " + ids, reference);
+			if (list.Count < (index + 1)) {
+				Debug.LogWarning("List Size too small for reference: " + indexString, reference);
 				return null;
 			}
 			if (delimiter == '\n') {
-				return list[idi];
+				return list[index];
 			} else if (delimiter == '.') {
-				return DynamicReferencesContainer.getReferenceInObject(relPath, list[idi], reference);
+				return DynamicReferencesContainer.getReferenceInObject(relPath, list[index], reference);
 			}
 		} else {
 			if (delimiter == '\n') {
@@ -119,33 +119,33 @@ public class DynamicReferencesContainer : RTComponent {
 		} else if (path.StartsWith("/")) {
 			DynamicReferencesContainer.parse(ref path, "/");
 			char c;
-			string go = DynamicReferencesContainer.parse(ref path, new char[]{'/', ':', '.', '\n'}, out c);
-			UnityEngine.Transform myTransform = transform ? transform.FindChild(go) : GetTransformSafe(UnityEngine.GameObject.Find("/" + go));
+			string objName = DynamicReferencesContainer.parse(ref path, new char[]{'/', ':', '.', '\n'}, out c);
+			UnityEngine.Transform myTransform = transform ? transform.FindChild(objName) : GetTransformSafe(UnityEngine.GameObject.Find("/" + objName));
 			// The consumed delimiter is put back so the next call sees its segment prefix:
 			// "/A/B:S\n" recurses as "/B:S\n" under A. A missing name gives null.
 			return myTransform ? GetObjectFromPath(c + path, myTransform) : null;
 		} else if (path.StartsWith(":")) {
 			DynamicReferencesContainer.parse(ref path, ":");
 			char c;
-			string go = DynamicReferencesContainer.parse(ref path, new char[]{'.', '\n'}, out c);
+			string typeName = DynamicReferencesContainer.parse(ref path, new char[]{'.', '\n'}, out c);
 			Component comp = null;
-			if (go.Contains("#")) {
-				string goo = go;
-				go = DynamicReferencesContainer.parse(ref goo, "#");
+			if (typeName.Contains("#")) {
+				string number = typeName;
+				typeName = DynamicReferencesContainer.parse(ref number, "#");
 				Component[] comps = transform ? transform.GetComponents<Component>() : new Component[0];
 				// "#n" counts matches from 1 in GetComponents order, so "#2" is the second
 				// component of that type, the same numbering the scan writes. A non-numeric n
 				// throws; null entries of missing scripts are skipped, as the scan skips them.
-				int i = int.Parse(goo);
+				int i = int.Parse(number);
 				for (int j = 0; j < comps.Length; j++) {
-					if (comps[j] && comps[j].GetType().Name.Equals(go)) {
+					if (comps[j] && comps[j].GetType().Name.Equals(typeName)) {
 						if (--i == 0) {
 							comp = comps[j];
 						}
 					}
 				}
 			} else {
-				comp = transform ? transform.GetComponent(go) : null;
+				comp = transform ? transform.GetComponent(typeName) : null;
 			}
 			if (c == '\n') {
 				// returns just "component" (:Script or :Script2 or :Script#2)
@@ -468,17 +468,17 @@ public class DynamicReferencesContainer : RTComponent {
 			IList list = fi != null ? fi.GetValue(obj) as IList : null;
 			if (list == null)
 				return;
-			string ids = DynamicReferencesContainer.parse(ref relPath, new char[]{'.', '\n'}, out delimiter);
-			int idi;
-			if (!int.TryParse(ids, out idi))
+			string indexString = DynamicReferencesContainer.parse(ref relPath, new char[]{'.', '\n'}, out delimiter);
+			int index;
+			if (!int.TryParse(indexString, out index))
 				return;
-			if (list.Count < (idi + 1)) {
-				DynamicReferencesContainer.EnsureListSize(list, idi + 1);
+			if (list.Count < (index + 1)) {
+				DynamicReferencesContainer.EnsureListSize(list, index + 1);
 			}
 			if (delimiter == '\n') {
-				list[idi] = value;
+				list[index] = value;
 			} else if (delimiter == '.') {
-				updateReference(relPath, list[idi], value, reference);
+				updateReference(relPath, list[index], value, reference);
 			}
 		} else {
 			if (delimiter == '\n') {

@@ -190,10 +190,10 @@ public class RTCoolEditor : RTBase
             // leaves it null, and a non-numeric count throws in int.Parse.
             if (nextName.Contains("#"))
             {
-                string types = nextName;
-                nextName = parse(ref types, "#");
+                string number = nextName;
+                nextName = parse(ref number, "#");
                 Component[] components = transform.GetComponents<Component>();
-                int index = int.Parse(types);
+                int index = int.Parse(number);
                 for (int i = 0; i < components.Length; i++)
                     if (components[i].GetType().Name.Equals(nextName))
                         if (--index == 0)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using System.Collections.Generic;
 
 
 public class ResetChildFlagsCommand : Command
@@ -19,39 +18,39 @@ public class ResetChildFlagsCommand : Command
 
 		if (parent)
 		{
-			IntGameFlag[] children1 = parent.GetComponentsInChildren<IntGameFlag>(true);
-			StringGameFlag[] children2 = parent.GetComponentsInChildren<StringGameFlag>(true);
-			BoolGameFlag[] children3 = parent.GetComponentsInChildren<BoolGameFlag>(true);
-			FloatGameFlag[] children4 = parent.GetComponentsInChildren<FloatGameFlag>(true);
-			Vector2GameFlag[] children5 = parent.GetComponentsInChildren<Vector2GameFlag>(true);
-			FloatListGameFlag[] children6 = parent.GetComponentsInChildren<FloatListGameFlag>(true);
+			IntGameFlag[] intFlags = parent.GetComponentsInChildren<IntGameFlag>(true);
+			StringGameFlag[] stringFlags = parent.GetComponentsInChildren<StringGameFlag>(true);
+			BoolGameFlag[] boolFlags = parent.GetComponentsInChildren<BoolGameFlag>(true);
+			FloatGameFlag[] floatFlags = parent.GetComponentsInChildren<FloatGameFlag>(true);
+			Vector2GameFlag[] vector2Flags = parent.GetComponentsInChildren<Vector2GameFlag>(true);
+			FloatListGameFlag[] floatListFlags = parent.GetComponentsInChildren<FloatListGameFlag>(true);
 			
-			foreach (var child in children1) {
+			foreach (var child in intFlags) {
 				child.value = 0;
 				child.Save();
 			}
 			
-			foreach (var child in children2) {
+			foreach (var child in stringFlags) {
 				child.value = string.Empty;
 				child.Save();
 			}
 			
-			foreach (var child in children3) {
+			foreach (var child in boolFlags) {
 				child.value = false;
 				child.Save();
 			}
 			
-			foreach (var child in children4) {
+			foreach (var child in floatFlags) {
 				child.value = 0;
 				child.Save();
 			}
 			
-			foreach (var child in children5) {
+			foreach (var child in vector2Flags) {
 				child.value = Vector2.zero;
 				child.Save();
 			}
 			
-			foreach (var child in children6) {
+			foreach (var child in floatListFlags) {
 				child.floatList = new List<float>(0);
 				child.Save();
 			}
