@@ -2,7 +2,6 @@ namespace graph
 {
 using System.Collections.Generic;
 using UnityEngine;
-using graph;
 
 /// <summary>
 /// Fades the colour of every material under a GameObject, swapping in transparent shaders during
