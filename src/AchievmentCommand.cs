@@ -47,16 +47,16 @@ public class AchievmentCommand : Command
 
                 string currentString2 = achievmentID.Replace("\n", String.Empty).Replace("\r", String.Empty);
 
-                byte[] helloBytes = Encoding.ASCII.GetBytes(currentString2);
-                foreach (byte item in helloBytes)
+                byte[] idBytes = Encoding.ASCII.GetBytes(currentString2);
+                foreach (byte item in idBytes)
                 {
                     Debug.Log(item);
                 }
 
                 Debug.Log("Encoding.ASCII.GetBytes(TutOrbit)");
 
-                helloBytes = Encoding.ASCII.GetBytes("TutOrbit");
-                foreach (byte item in helloBytes)
+                idBytes = Encoding.ASCII.GetBytes("TutOrbit");
+                foreach (byte item in idBytes)
                 {
                     Debug.Log(item);
                 }

@@ -48,8 +48,8 @@ public class EnableGameObjectCommand : Command
 				rt.shouldDisableRecursive = false;
 			}
 			
-			RTComponent[] components2 = obj.GetComponentsInChildren<RTComponent>(true);
-			foreach(RTComponent rt in components2)
+			RTComponent[] childComponents = obj.GetComponentsInChildren<RTComponent>(true);
+			foreach(RTComponent rt in childComponents)
 			{
 				rt.shouldDisable = false;
 				rt.shouldDisableRecursive = false;

@@ -37,8 +37,8 @@ public class ImmediateEnableGameObjectCommand : Command
 					rt.shouldDisableRecursive = false;
 				}
 				
-				RTComponent[] components2 = gObj.GetComponentsInChildren<RTComponent>(true);
-				foreach(RTComponent rt in components2)
+				RTComponent[] childComponents = gObj.GetComponentsInChildren<RTComponent>(true);
+				foreach(RTComponent rt in childComponents)
 				{
 					rt.shouldDisable = false;
 					rt.shouldDisableRecursive = false;

@@ -771,8 +771,8 @@ public class PrefabTween : Command
                 {
                     val = null;
                 }
-                string revtp = "." + field.Name;
-                if (updateTweenConfigForObjectValue(val, field.FieldType, prefix + revtp, reference, includeProperties))
+                string memberPath = "." + field.Name;
+                if (updateTweenConfigForObjectValue(val, field.FieldType, prefix + memberPath, reference, includeProperties))
                 {
                     //nothing
                 }
@@ -781,13 +781,13 @@ public class PrefabTween : Command
                     // dynamic references handling
                     if (targetDynamicReferencesContainer && tweenDynamicReferences)
                     {
-                        string propFieldId = prefix + revtp;
+                        string propFieldId = prefix + memberPath;
                         int dynRefIndex = targetDynamicReferencesContainer.containedReferencesKeys.IndexOf(propFieldId);
                         if (dynRefIndex != -1)
                         {
                             string path = targetDynamicReferencesContainer.containedReferencesValues[dynRefIndex];
                             System.Object targetObject = DynamicReferencesContainer.GetObjectFromPath(path);
-                            checkTargetObjectTweenConfig(prefix + revtp, obj, field, null, val, targetObject, reference);
+                            checkTargetObjectTweenConfig(prefix + memberPath, obj, field, null, val, targetObject, reference);
                         }
                     }
                     continue;
@@ -802,7 +802,7 @@ public class PrefabTween : Command
                 }
                 else
                 {
-                    checkFieldTweenConfig(prefix + revtp, obj, field, null, val, reference);
+                    checkFieldTweenConfig(prefix + memberPath, obj, field, null, val, reference);
                 }
             }
         }
@@ -869,14 +869,14 @@ public class PrefabTween : Command
                 {
                     val = null;
                 }
-                string revtp = "." + p.Name;
-                if (updateTweenConfigForObjectValue(val, p.PropertyType, prefix + revtp, reference, includeProperties))
+                string memberPath = "." + p.Name;
+                if (updateTweenConfigForObjectValue(val, p.PropertyType, prefix + memberPath, reference, includeProperties))
                 {
                     //nothing
                 }
                 else
                 {
-                    checkFieldTweenConfig(prefix + revtp, obj, null, p, val, reference);
+                    checkFieldTweenConfig(prefix + memberPath, obj, null, p, val, reference);
                 }
             }
         }

@@ -51,17 +51,17 @@ public class ChangeMeshColorCommand : Command
             materials.Clear();
             colors.Clear();
             shaders.Clear();
-            MeshRenderer[] mesh1 = go.GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer m_obj in mesh1)
+            MeshRenderer[] meshRenderers = go.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer meshRenderer in meshRenderers)
             {
                 // Renderer.materials gives per-renderer instances, so shared assets are left as
                 // they are.
-                materials.AddRange(m_obj.materials);
+                materials.AddRange(meshRenderer.materials);
             }
-            SkinnedMeshRenderer[] mesh2 = go.GetComponentsInChildren<SkinnedMeshRenderer>();
-            foreach (SkinnedMeshRenderer m_obj in mesh2)
+            SkinnedMeshRenderer[] skinnedRenderers = go.GetComponentsInChildren<SkinnedMeshRenderer>();
+            foreach (SkinnedMeshRenderer skinnedRenderer in skinnedRenderers)
             {
-                materials.AddRange(m_obj.materials);
+                materials.AddRange(skinnedRenderer.materials);
             }
             for (int i = 0; i < materials.Count; i++)
             {
@@ -172,15 +172,15 @@ public class ChangeMeshColorCommand : Command
             colors.Clear();
             shaders.Clear();
 
-            MeshRenderer[] mesh1 = go.GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer m_obj in mesh1)
+            MeshRenderer[] meshRenderers = go.GetComponentsInChildren<MeshRenderer>();
+            foreach (MeshRenderer meshRenderer in meshRenderers)
             {
-                materials.AddRange(m_obj.materials);
+                materials.AddRange(meshRenderer.materials);
             }
-            SkinnedMeshRenderer[] mesh2 = go.GetComponentsInChildren<SkinnedMeshRenderer>();
-            foreach (SkinnedMeshRenderer m_obj in mesh2)
+            SkinnedMeshRenderer[] skinnedRenderers = go.GetComponentsInChildren<SkinnedMeshRenderer>();
+            foreach (SkinnedMeshRenderer skinnedRenderer in skinnedRenderers)
             {
-                materials.AddRange(m_obj.materials);
+                materials.AddRange(skinnedRenderer.materials);
             }
             for (int i = 0; i < materials.Count; i++)
             {

@@ -21,25 +21,25 @@ public class ControlMusicCommand : Command
         {
             base.Execute(context);
         }
-        MusicManager e = Ref.get(musicManager);
-        if (e)
+        MusicManager manager = Ref.get(musicManager);
+        if (manager)
         {
             switch (controlMode)
             {
                 case ControlMode.Play:
-                    e.PlayMusic(key, loop);
+                    manager.PlayMusic(key, loop);
                     break;
                 case ControlMode.Stop:
-                    e.StopMusic(key);
+                    manager.StopMusic(key);
                     break;
                 case ControlMode.FadeOut:
-                    e.FadeOutMusic(key);
+                    manager.FadeOutMusic(key);
                     break;
                 case ControlMode.FadeIn:
-                    e.FadeInMusic(key, loop);
+                    manager.FadeInMusic(key, loop);
                     break;
                 case ControlMode.StopAll:
-                    e.StopAllMusic();
+                    manager.StopAllMusic();
                     break;
                 default:
                     Finish(false);
