@@ -100,7 +100,7 @@ public class ConversationLoader : RTBase
 		} else {
 			if(flagType == "bool")
 			{
-				GameObject newFlag = (GameObject)Instantiate(testPrefabBool) as GameObject;
+				GameObject newFlag = (GameObject)Instantiate(testPrefabBool);
 				newFlag.name = flagName;
 				tmpFlag = newFlag.GetComponent<Persistable> ();
 				foundFlags.Add(tmpFlag);
@@ -111,7 +111,7 @@ public class ConversationLoader : RTBase
 			}
 			if(flagType == "int")
 			{
-				GameObject newFlag = (GameObject)Instantiate(testPrefabInt) as GameObject;
+				GameObject newFlag = (GameObject)Instantiate(testPrefabInt);
 				newFlag.name = flagName;
 				tmpFlag = newFlag.GetComponent<Persistable> ();
 				foundFlags.Add(tmpFlag);

@@ -32,8 +32,7 @@ public class HotspotCamera : RTCamera{
             // still be picked.
             if (hits[i].collider) {
 				if(hits[i].collider.GetComponent<HotspotTrigger>()){
-					HotspotTrigger ht = hits[i].collider.GetComponent<HotspotTrigger>();
-					return ht;
+					return hits[i].collider.GetComponent<HotspotTrigger>();
 				}
             }
         }

@@ -130,8 +130,7 @@ public class LoadSceneCommand : Command
 									// Collects garbage before the async load starts, so the
 									// previous scene's memory is freed first.
 									System.GC.Collect();
-									long m = System.GC.GetTotalMemory(true) ;
-									print("LoadScene: Currently used Memory: "+m);
+									print("LoadScene: Currently used Memory: "+System.GC.GetTotalMemory(true));
 									loadingInitiated = false;
 									loading = true;
 									if (reload)
@@ -173,9 +172,7 @@ public class LoadSceneCommand : Command
 	{
 		base.NameGameobject();
 		
-		string val = scene ;	
-		
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "LoadScene" + val + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "LoadScene" + scene + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;
 	}
 }

@@ -16,9 +16,7 @@ public class LockCursorCommand : Command
 	{
 		base.NameGameobject ();
 		
-		string name = string.Empty;
-
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "LockCursor" + name + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "LockCursor" + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;
 	}	
 }

@@ -10,7 +10,7 @@ public class SetOnPressCommand : Command
 		base.Execute (context);
 
 		// Simulates pressing or releasing; no error if nothing handles OnPress.
-		button.SendMessage("OnPress", (object)pressed, SendMessageOptions.DontRequireReceiver);
+		button.SendMessage("OnPress", pressed, SendMessageOptions.DontRequireReceiver);
 	}
 
 	public override void NameGameobject ()

@@ -23,8 +23,7 @@ public class ShowDialogCommand : Command
 	protected override void Init()
 	{
 		base.Init();
-		DialogSystem diaSys = ((DialogSystem)FindObjectOfType(typeof(DialogSystem)));
-		dialogueSystem = diaSys;
+		dialogueSystem = (DialogSystem)FindObjectOfType(typeof(DialogSystem));
 	}
 	
 	protected override void Execute( Context context )

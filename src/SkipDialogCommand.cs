@@ -26,9 +26,7 @@ public class SkipDialogCommand : Command
 	public override void NameGameobject()
 	{
 		base.NameGameobject();
-		string dsystemName = string.Empty;
-
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "SkipDialog" + dsystemName + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "SkipDialog" + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;	
 	}
 }

@@ -36,9 +36,8 @@ public class UnderUICamCondition : Condition {
 
   public override void NameGameobject() {
     base.NameGameobject();
-    string str = string.Empty;
     this.namingBase.fullName =
-        (((this.namingBase.order + "_") + this.namingBase.prefix) + "UnderCam" + str) + this.namingBase.uniqueEnding;
+        (((this.namingBase.order + "_") + this.namingBase.prefix) + "UnderCam") + this.namingBase.uniqueEnding;
     base.gameObject.name = this.namingBase.fullName;
   }
 }
