@@ -22,26 +22,26 @@ public class LocaCondition : Condition {
     } else if (PlayerPrefs.HasKey("LanguageVoiceOver")) {
       this.fulfilled = this.CheckVoiceOver();
     } else {
-      string item = "DE";
+      string voiceOverLanguage = "DE";
       string[] commandLineArgs = Environment.GetCommandLineArgs();
       // Later flags override earlier ones; "-es" and "-fr" still map to EN voice-over.
       for (int index = 0; index < commandLineArgs.Length; index++) {
         string argument = commandLineArgs[index];
         switch (argument) {
           case "-de": {
-            item = "DE";
+            voiceOverLanguage = "DE";
             break;
           }
           case "-en": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
           case "-es": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
           case "-fr": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
         }
@@ -51,20 +51,20 @@ public class LocaCondition : Condition {
       // becomes EN.
       if (Steamworks.SteamInterface != null &&
           Steamworks.SteamInterface.Apps != null) {
-        string gameString =
+        string gameLanguage =
             Steamworks.SteamInterface.Apps.GetCurrentGameLanguage();
-        Debug.Log("Using Steam Language for V/O: " + gameString);
+        Debug.Log("Using Steam Language for V/O: " + gameLanguage);
 
-        switch (gameString.ToLower()) {
+        switch (gameLanguage.ToLower()) {
           case "de":
           case "deutsch":
           case "german": {
-            item = "DE";
+            voiceOverLanguage = "DE";
             break;
           }
           case "en":
           case "english": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
           case "es":
@@ -72,27 +72,27 @@ public class LocaCondition : Condition {
           case "espagnol":
           case "español":
           case "castellano": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
           case "fr":
           case "french":
           case "français":
           case "francais": {
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
           default: {
-            Debug.LogWarning("Unknown Steam Language " + gameString +
+            Debug.LogWarning("Unknown Steam Language " + gameLanguage +
                              ". Using English...");
-            item = "EN";
+            voiceOverLanguage = "EN";
             break;
           }
         }
       }
 
       // Persisting the choice makes every later check take the stored branch.
-      PlayerPrefs.SetString("LanguageVoiceOver", item);
+      PlayerPrefs.SetString("LanguageVoiceOver", voiceOverLanguage);
       PlayerPrefs.Save();
 
       this.fulfilled = this.CheckVoiceOver();

@@ -31,15 +31,15 @@ public class LogManager : RTComponent {
             logEntrys = new Dictionary<string, LogEntry>();
         }
         if (logEntrys != null && !logEntrys.ContainsKey(key)) {
-            GameObject gogen = GameObject.Instantiate(logEntryPrefab) as GameObject;
+            GameObject entryObject = GameObject.Instantiate(logEntryPrefab) as GameObject;
             // The table sorts children by name, so the numeric prefix orders entries; with 3
             // entries a new one is named "47Log" plus the key.
-            gogen.gameObject.name = (50 - logEntrys.Count).ToString() + "Log" + key;
-            gogen.transform.parent = table.transform;
-            gogen.transform.localPosition = new Vector3(gogen.transform.localPosition.x, gogen.transform.localPosition.y, 0);
-            gogen.transform.localScale = Vector3.one;
+            entryObject.gameObject.name = (50 - logEntrys.Count).ToString() + "Log" + key;
+            entryObject.transform.parent = table.transform;
+            entryObject.transform.localPosition = new Vector3(entryObject.transform.localPosition.x, entryObject.transform.localPosition.y, 0);
+            entryObject.transform.localScale = Vector3.one;
 
-            LogEntry entry = gogen.GetComponent<LogEntry>();
+            LogEntry entry = entryObject.GetComponent<LogEntry>();
             entry.logTextLoca.key = key;
             entry.logTextLoca.Localize();
 

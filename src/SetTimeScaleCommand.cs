@@ -18,36 +18,36 @@ public class SetTimeScaleCommand : Command
 	{
 		base.Execute(context);
 		
-		TimeScaleController temp = Ref.get(timeScaleController);
+		TimeScaleController controller = Ref.get(timeScaleController);
 		
 		switch (modifier)
 		{
 		    case SetModifier.Value:
 				// Every change goes through the controller's clamp.
-				temp.SetTimeScaleClipped(timeScale);
+				controller.SetTimeScaleClipped(timeScale);
 				break;
 			case SetModifier.AddTime:
-				temp.SetTimeScaleClipped(Time.timeScale + 1.0f);
+				controller.SetTimeScaleClipped(Time.timeScale + 1.0f);
 				break;
 			case SetModifier.SubTime:
-				temp.SetTimeScaleClipped(Time.timeScale - 1.0f);
+				controller.SetTimeScaleClipped(Time.timeScale - 1.0f);
 				break;
 			case SetModifier.MulTime:
-				temp.SetTimeScaleClipped(Time.timeScale * 2.0f);
+				controller.SetTimeScaleClipped(Time.timeScale * 2.0f);
 				break;
 			case SetModifier.DivTime:
-				temp.SetTimeScaleClipped(Time.timeScale / 2.0f);
+				controller.SetTimeScaleClipped(Time.timeScale / 2.0f);
 				break;
 			case SetModifier.Pause:
 				// Without keepPaused, Pause is always called; with it, Pause is called only when
 				// not already paused.
 				if (!keepPaused)
 				{
-					temp.Pause();
+					controller.Pause();
 				}
-				else if(!temp.paused)
+				else if(!controller.paused)
 				{
-					temp.Pause();
+					controller.Pause();
 				}
 		        break;
 

@@ -24,9 +24,9 @@ public class UnderUICamCondition : Condition {
     // Kept public so the object under the pointer can be inspected after each check.
     this.thisWasUnder = currentMouse.current;
     for (int i = 0; i < this.notOnThese.Length; i++) {
-      GameObject gameObject = this.notOnThese[i];
+      GameObject notOnThis = this.notOnThese[i];
       // A null entry in the list matches when the pointer is over nothing.
-      if (currentMouse.current == gameObject) {
+      if (currentMouse.current == notOnThis) {
         return false;
       }
     }
