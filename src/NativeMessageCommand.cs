@@ -27,9 +27,7 @@ public class NativeMessageCommand : Command
 	{
 		base.NameGameobject();
 
-		string appendix = string.Empty;
-
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "NativeMessage" + appendix + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "NativeMessage" + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;	
 	}
 }

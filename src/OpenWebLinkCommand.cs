@@ -22,8 +22,7 @@ public class OpenWebLinkCommand : Command
 	public override void NameGameobject()
 	{
 		base.NameGameobject();
-		string cls = string.Empty;
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "OpenLink" + cls + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "OpenLink" + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;	
 	}
 }

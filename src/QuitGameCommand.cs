@@ -18,8 +18,7 @@ public class QuitGameCommand : Command
 	public override void NameGameobject()
 	{
 		base.NameGameobject();
-		string cls = string.Empty;
-		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "QuitGame" + cls + namingBase.uniqueEnding;
+		namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "QuitGame" + namingBase.uniqueEnding;
 		gameObject.name = namingBase.fullName;	
 	}
 }
