@@ -55,7 +55,7 @@ public class FireExtinctionCondition : Condition
     {
         base.NameGameobject();
 
-        string targetName = string.Empty; ;
+        string targetName = string.Empty;
 
         if (fire == null)
             targetName = "Null";

@@ -6,7 +6,7 @@ public class RTCharacterController : RTBase
 	
 	void  OnEnable ()
 	{
-		CharacterController cc = GetComponent <CharacterController>() as CharacterController;
+		CharacterController cc = GetComponent <CharacterController>();
 		// Without a CharacterController this component does nothing.
 		if(!cc)
 		{

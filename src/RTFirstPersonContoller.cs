@@ -183,7 +183,7 @@ public class RTFirstPersonContoller : RTBehaviour
             Vector3 alongNormalProjection = -invScanVect * Vector3.Dot(velocity, -invScanVect);
             Vector3 alongSlideProjection = velocity - alongNormalProjection;
             velocity = KeepAway(pos, alongNormalProjection, minDist, slideFriction, 0) + alongSlideProjection;
-        };
+        }
         velocity = climbVelocity(pos, velocity);
         return velocity;
     }

@@ -216,7 +216,7 @@ public class SimpleAIController : RTComponent
 			}
 
         }
-		if( currentNode != null ) { currentPoint = currentNode.index; };
+		if( currentNode != null ) { currentPoint = currentNode.index; }
         
 	}
 

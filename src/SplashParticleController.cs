@@ -88,8 +88,7 @@ public class SplashParticleController : RTBehaviour
 	{
 		if (!FluidVolume.water)
 			return 0;
-		var depth = (sensor.getHeight(transform.position) - transform.position.y);
-		return depth;
+		return sensor.getHeight(transform.position) - transform.position.y;
 	}
 
 	public override void Behave(GameObject controlledObject)
