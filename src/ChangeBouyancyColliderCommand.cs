@@ -16,18 +16,18 @@ public class ChangeBouyancyColliderCommand : Command
     public override void NameGameobject()
     {
         base.NameGameobject();
-        string col = string.Empty;
+        string colName = string.Empty;
         if (this.col == null)
         {
-            col = "Null";
+            colName = "Null";
         }
         else
         {
-            col = this.col.gameObject.name;
+            colName = this.col.gameObject.name;
         }
         // The object is renamed after the target collider, or "Null" when none is set, so the
         // hierarchy shows what it does.
-        namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "SetBuoyancy" + col + namingBase.uniqueEnding;
+        namingBase.fullName = namingBase.order + "_" + namingBase.prefix + "SetBuoyancy" + colName + namingBase.uniqueEnding;
 
         gameObject.name = namingBase.fullName;
     }

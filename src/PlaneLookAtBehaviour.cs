@@ -45,8 +45,8 @@ public class PlaneLookAtBehaviour : RTBehaviour {
 		
 		// The target's position is projected onto the plane through planeOrigin whose normal is
 		// up, so the view stays inside that plane.
-		Vector3 newUp = Math3d.ProjectPointOnPlane(up, planeOrigin, t.position);
+		Vector3 lookAtPoint = Math3d.ProjectPointOnPlane(up, planeOrigin, t.position);
 		
-		controlledObject.transform.LookAt(newUp, up);
+		controlledObject.transform.LookAt(lookAtPoint, up);
 	}
 }

@@ -183,9 +183,9 @@ public class SimpleAIController : RTComponent
         // target lies on, and that sign chooses the rudder direction.
         Vector3 rightVector = Vector3.Cross(thruster.transform.forward, Vector3.up);
         
-        float isFrontVisitor = Vector3.Dot( rightVector, spline.mNodesPreCalc[nextNodeIndex].Point - thruster.transform.position );
+        float sideOffset = Vector3.Dot( rightVector, spline.mNodesPreCalc[nextNodeIndex].Point - thruster.transform.position );
     
-        if (isFrontVisitor < 0)
+        if (sideOffset < 0)
         {
             // Rudder input is the angle off target divided by 180, so 90 degrees gives 0.5 and
             // full reversal gives 1.
@@ -281,9 +281,9 @@ public class SimpleAIController : RTComponent
 					
 					Vector3 rightVector = Vector3.Cross(thruster.transform.forward, Vector3.up);
 					
-					float isFrontVisitor = Vector3.Dot(rightVector, spline.mNodesPreCalc[nodeIndex].Point - thruster.transform.position);
+					float sideOffset = Vector3.Dot(rightVector, spline.mNodesPreCalc[nodeIndex].Point - thruster.transform.position);
 					
-					if (isFrontVisitor < 0)
+					if (sideOffset < 0)
 					{
 						rudder.rudderControl.SetValue(fDeltaAngle / 180f);
 						if( secondrudder )

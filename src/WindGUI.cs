@@ -14,8 +14,8 @@ public class WindGUI : RTComponent {
         original = wind.transform.localEulerAngles.y;
     }
     void SetCompass() {
-        WindControl move = Ref.get<WindControl>(windControl);
-        wind.transform.localEulerAngles = new Vector3(wind.transform.localEulerAngles.x, (float)move.GetValue() + original, wind.transform.localEulerAngles.z);
+        WindControl wc = Ref.get<WindControl>(windControl);
+        wind.transform.localEulerAngles = new Vector3(wind.transform.localEulerAngles.x, (float)wc.GetValue() + original, wind.transform.localEulerAngles.z);
     }
     protected override void Act() {
         base.Act();
