@@ -216,7 +216,7 @@ public class NoiseTexture : RTTexture {
 					float noiseY0 = slopeFromNoise.texture.GetPixel(x/2, mod(y/2 - 1, slopeFromNoise.texture.height)).r;
 					float noiseY1 = slopeFromNoise.texture.GetPixel(x/2, mod(y/2 + 1, slopeFromNoise.texture.height)).r;
 					
-					uvY = (noiseY1-noiseY0) *.5f *.5f +.5f;;
+					uvY = (noiseY1-noiseY0) *.5f *.5f +.5f;
 					
 					float noiseW0 = slopeFromNoise.texture.GetPixel(x/2, mod(y/2 - 1, slopeFromNoise.texture.height)).b;
 					float noiseW1 = slopeFromNoise.texture.GetPixel(x/2, mod(y/2 + 1, slopeFromNoise.texture.height)).b;
@@ -227,7 +227,7 @@ public class NoiseTexture : RTTexture {
 					float noiseY0 = slopeFromNoise.texture.GetPixel(x/2, y/2).r;
 					float noiseY1 = slopeFromNoise.texture.GetPixel(x/2, (y/2+1)%slopeFromNoise.texture.height).r;
 					
-					uvY = (noiseY1-noiseY0)*.5f +.5f;;
+					uvY = (noiseY1-noiseY0)*.5f +.5f;
 					
 					float noiseW0 = slopeFromNoise.texture.GetPixel(x/2, y/2).b;
 					float noiseW1 = slopeFromNoise.texture.GetPixel(x/2, (y/2+1)%slopeFromNoise.texture.height).b;

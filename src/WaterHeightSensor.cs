@@ -223,8 +223,7 @@ public class WaterHeightSensor
 
         Color sampleWeightColor = weightTex.GetPixelBilinear(uv.x, uv.y);
 
-        Vector2 ret = new Vector2(sampleWeightColor.r, saturate(sampleWeightColor.r + sampleWeightColor.g));
-        return ret;
+        return new Vector2(sampleWeightColor.r, saturate(sampleWeightColor.r + sampleWeightColor.g));
     }
 
     /// <summary>
