@@ -46,7 +46,7 @@ public class MeshWater : MonoBehaviour
 
 		m_v3Normals = m_Mesh.normals;
 
-		m_iFixedVertices = new bool[ m_Mesh.vertices.Length ];
+		m_bFixedVertices = new bool[ m_Mesh.vertices.Length ];
 
 		// Seeds a ripple of radius 3 with peak 1.0 at the grid centre, so the surface moves from
 		// the first frame.
@@ -62,7 +62,7 @@ public class MeshWater : MonoBehaviour
 	public bool m_bGenerateNormaleMap;
 
 	public GameObject Test;
-    bool[] m_iFixedVertices;
+    bool[] m_bFixedVertices;
 
 	void FindFixedVertices()
 	{
@@ -90,11 +90,11 @@ public class MeshWater : MonoBehaviour
 			// Vertices over terrain higher than 3.5 are treated as shallow and pinned in Update.
 			if( Terrain.activeTerrain.SampleHeight( v3Pos ) > ( 3.5f) )
 			{
-				m_iFixedVertices[ i ] = true;
+				m_bFixedVertices[ i ] = true;
 			}
 			else
 			{
-				m_iFixedVertices[ i ] = false;
+				m_bFixedVertices[ i ] = false;
 			}
 		}
 	}
@@ -137,7 +137,7 @@ public class MeshWater : MonoBehaviour
 		m_NormalMap.Apply();
 	}
 
-	public void SetPreassure( Vector2 v2Pos, float iRadius, float preasure )
+	public void SetPreassure( Vector2 v2Pos, float fRadius, float preasure )
 	{
 		Vector2 v2Center = new Vector2();
 
@@ -155,11 +155,11 @@ public class MeshWater : MonoBehaviour
 
 			distance = Vector2.Distance( v2Center, v2CurrentPos );
 
-			if( distance < iRadius )
+			if( distance < fRadius )
 			{
 				// Pressure falls off linearly from the full value at the centre to zero at the
 				// radius; cells outside the radius keep their old value.
-				m_fPreasure[ i ] = ( 1 - distance / iRadius ) * preasure;
+				m_fPreasure[ i ] = ( 1 - distance / fRadius ) * preasure;
 			}
 		}
 	}
@@ -187,7 +187,7 @@ public class MeshWater : MonoBehaviour
 		{
 			// Pinned vertices are cleared after the step, so their neighbours still read one frame
 			// of their values.
-			if( m_iFixedVertices[ i ] == true )
+			if( m_bFixedVertices[ i ] == true )
 			{
 				m_v2Acceleration[ i ] =  Vector2.zero;
 				m_v2Speed[ i ] = Vector2.zero;

@@ -165,8 +165,8 @@ public class ProjectedGrid : RTBase {
 		// back on in a later frame that finds one.
 		renderer.enabled = (convexHull != null);
 		if (convexHull == null) return;
-		for (int iii=0;iii<convexHull.Length;iii++) {
-			Debug.DrawLine(ConvexQuadBuilder.toVec3(convexHull[iii]),ConvexQuadBuilder.toVec3(convexHull[(iii+1)%convexHull.Length]));
+		for (int idx=0;idx<convexHull.Length;idx++) {
+			Debug.DrawLine(ConvexQuadBuilder.toVec3(convexHull[idx]),ConvexQuadBuilder.toVec3(convexHull[(idx+1)%convexHull.Length]));
 		}
 		// And send it to the shader
 		material.SetVector("Corner00",ConvexQuadBuilder.toVec3(convexHull[0]));
@@ -689,9 +689,9 @@ public class ProjectedGrid : RTBase {
 			
 			// The projector looks from its raised position toward the point where the view meets
 			// the plane. That point becomes the new viewing direction sent to the shader.
-			Vector3 projUp = (projCenter - projPos);
-			Vector3 forward = Vector3.up;
-			Quaternion rot = Quaternion.LookRotation(projUp.normalized,forward); // Already norally aligned
+			Vector3 projForward = (projCenter - projPos);
+			Vector3 up = Vector3.up;
+			Quaternion rot = Quaternion.LookRotation(projForward.normalized,up); // Already norally aligned
 			trans = Matrix4x4.TRS(projPos, rot, cam.transform.lossyScale);
 			
 			// As with trans2, this keeps only the height, so the grid stays centred under the
@@ -702,7 +702,7 @@ public class ProjectedGrid : RTBase {
 			m = prejectorMat *  trans;
 			inv = m.inverse;
 			camPos = projPos;
-			camDir = projUp.normalized;
+			camDir = projForward.normalized;
 		}
 		
 		
@@ -763,20 +763,20 @@ public class ProjectedGrid : RTBase {
 		// With no points, the frustum never reaches the wave slab. This returns false, and update
 		// then skips the grid and only sends camera data.
 		if (proj_point_count > 0) {
-			float mmin_x = proj_points[0].x;
+			float min_x = proj_points[0].x;
 			float max_x =proj_points[0].x;
-			float mmax_y=proj_points[0].y;
+			float max_y=proj_points[0].y;
 			min_y = proj_points[0].y;
 			for (int i = 1; i < proj_point_count; i++)
 			{
 				if (proj_points[i].x > max_x)
 					max_x = proj_points[i].x;
 
-				if (proj_points[i].x < mmin_x)
-					mmin_x = proj_points[i].x;
+				if (proj_points[i].x < min_x)
+					min_x = proj_points[i].x;
 
-				if (proj_points[i].y > mmax_y)
-					mmax_y = proj_points[i].y;
+				if (proj_points[i].y > max_y)
+					max_y = proj_points[i].y;
 	
 				if (proj_points[i].y < min_y)
 					min_y = proj_points[i].y;
@@ -786,8 +786,8 @@ public class ProjectedGrid : RTBase {
 			// clip space. For example, x in 0..1 with min_x=-0.5 and max_x=0.7 gives -0.5 + 1.2*x.
 			// Multiplying by inv then takes that rectangle back to world space.
 			Matrix4x4 obj = new Matrix4x4();
-			obj.SetRow(0,new Vector4(max_x-mmin_x,0,0,mmin_x));
-			obj.SetRow(1,new Vector4(0,mmax_y-min_y,0,min_y));
+			obj.SetRow(0,new Vector4(max_x-min_x,0,0,min_x));
+			obj.SetRow(1,new Vector4(0,max_y-min_y,0,min_y));
 			obj.SetRow(2,new Vector4(0,0,1,0));
 			obj.SetRow(3,new Vector4(0,0,0,1));
 				
